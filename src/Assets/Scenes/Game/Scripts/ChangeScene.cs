@@ -1,0 +1,34 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.Video;
+
+public class ChangeScene : MonoBehaviour
+{
+    [SerializeField] private VideoPlayer videoplayer;
+    Coroutine Coroutine;
+
+    void Start()
+    {
+        if (videoplayer == null)
+        {
+            videoplayer = GetComponent<VideoPlayer>();
+        }
+
+        if (videoplayer != null)
+        {
+            videoplayer.Play();
+        }
+
+        Coroutine = StartCoroutine(LoadScene());
+    }
+
+    private IEnumerator LoadScene()
+    {
+        yield return new WaitForSeconds(1);
+        yield return new WaitUntil(() => !videoplayer.isPlaying);
+        yield return new WaitForSeconds(1);
+        SceneManager.LoadSceneAsync(SceneManager.GetActiveScene().buildIndex + 1);
+        StopCoroutine(Coroutine);
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public abstract class BossAIBase : MonoBehaviour
+{  
+    public abstract void BossAttackOn();     
+    public abstract void RocketDamage();
+}

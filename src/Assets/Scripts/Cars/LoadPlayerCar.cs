@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class LoadPlayerCar : MonoBehaviour
+{
+
+    public GameObject[] carPrefabs;
+
+    public Transform spawnPoint;
+
+    void Start()
+    {
+        int selectCar = PlayerPrefs.GetInt("selectedCar"); 
+        GameObject prefab = Instantiate(carPrefabs[selectCar], spawnPoint.position, Quaternion.identity);
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class RaceObjective : MonoBehaviour
+{ 
+    void Start()
+    {
+        
+    }
+  
+    void Update()
+    {
+        
+    }
+}

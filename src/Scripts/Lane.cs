@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Lane: MonoBehaviour
+{
+    public Transform [] laneposition;
+}

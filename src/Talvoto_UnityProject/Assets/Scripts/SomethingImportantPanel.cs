@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class SomethingImportantPanel : MonoBehaviour
+{
+    [SerializeField]
+    private GameObject tapToPlay;
+    [SerializeField]
+    private GameObject raceCadeLogo;
+
+    private void Start()
+    {
+        if (!PlayerPrefs.HasKey("Saved"))
+        {
+            PlayerPrefs.SetInt("Saved", 0);
+        }
+        int getfirst = PlayerPrefs.GetInt("Saved");
+
+        if (getfirst > 0)
+        {
+            tapToPlay.SetActive(true);
+            raceCadeLogo.SetActive(true);
+            gameObject.SetActive(false);
+        }
+    }
+
+}
