@@ -22,7 +22,7 @@ public class AudioSourceFinder : MonoBehaviour
         {
             if (item.name.Contains("Game Manager"))
             {
-                item.AudioType = AudioTypeEnums.MUSIC;
+                item.AudioType = AudioTypeEnums.Music;
                 continue;
             }
             item.AudioType = AudioTypeEnums.SFX;

@@ -145,7 +145,7 @@ public class OuterGarageCanvas : MonoBehaviour
 
         initial = Initial; 
         CurrentCarList.Clear();
-        OwnedCars = spawnManager.GetPlayerCars();
+        OwnedCars = spawnManager.GetPlayerCars(false);
 
         // Initialize garage once
         for (int i = 0; i < buttons.Length; i++)

@@ -1,0 +1,12 @@
+// Stand-in for the FreeParallax asset-store component: while enabled it scrolls its child layers sideways at Speed units a second.
+using UnityEngine;
+
+public class FreeParallax : MonoBehaviour
+{
+    public float Speed;
+
+    void Update()
+    {
+        foreach (Transform layer in transform) layer.Translate(Speed * Time.deltaTime, 0f, 0f);
+    }
+}

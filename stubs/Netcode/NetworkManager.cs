@@ -1,0 +1,160 @@
+// Stand-in for Unity Netcode's NetworkManager and NetworkSceneManager: one process plays host, server and clients, no real network.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Unity.Netcode.Transports.UTP;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Unity.Netcode
+{
+    public class NetworkManager : MonoBehaviour
+    {
+        public const ulong ServerClientId = 0;
+        static readonly List<NetworkManager> servers = new List<NetworkManager>();
+
+        public static NetworkManager Singleton { get; private set; }
+
+        [NonSerialized] NetworkManager server;
+        [NonSerialized] ulong nextClientId;
+        [NonSerialized] readonly List<NetworkManager> remoteClients = new List<NetworkManager>();
+        [NonSerialized] internal readonly List<NetworkObject> spawned = new List<NetworkObject>();
+
+        [field: NonSerialized] public bool IsServer { get; private set; }
+        [field: NonSerialized] public bool IsClient { get; private set; }
+        [field: NonSerialized] public ulong LocalClientId { get; private set; }
+        [field: NonSerialized] public NetworkSceneManager SceneManager { get; private set; }
+        public bool IsHost => IsServer && IsClient;
+        public bool IsListening => IsServer || IsClient;
+
+        public event Action<ulong> OnClientConnectedCallback;
+        public event Action<ulong> OnClientDisconnectCallback;
+        public event Action OnServerStarted;
+
+        void Awake() => DontDestroyOnLoad(gameObject);
+
+        void OnEnable()
+        {
+            if (Singleton == null) Singleton = this;
+        }
+
+        void OnDestroy()
+        {
+            Shutdown();
+            if (Singleton == this) Singleton = null;
+        }
+
+        public bool StartHost() => Begin(true, true);
+        public bool StartServer() => Begin(true, false);
+
+        /// <summary>Connects to a server of this process whose transport the client's transport reaches; with none, the attempt fails after a second.</summary>
+        public bool StartClient()
+        {
+            if (!Begin(false, true)) return false;
+            var transport = GetComponent<UnityTransport>();
+            NetworkManager host = servers.FirstOrDefault(s => s && s != this && transport.Reaches(s.GetComponent<UnityTransport>()));
+            if (host == null)
+            {
+                Engine.Delay(1f, () =>
+                {
+                    if (!IsClient || server != null) return;
+                    Debug.LogWarning("[Netcode] Failed to connect to server.");
+                    Lost();
+                }, this);
+                return true;
+            }
+            server = host;
+            LocalClientId = host.nextClientId++;
+            host.remoteClients.Add(this);
+            host.OnClientConnectedCallback?.Invoke(LocalClientId);
+            OnClientConnectedCallback?.Invoke(LocalClientId);
+            return true;
+        }
+
+        bool Begin(bool asServer, bool asClient)
+        {
+            if (IsListening)
+            {
+                Debug.LogWarning("[Netcode] Cannot start: this NetworkManager is already running.");
+                return false;
+            }
+            if (!GetComponent<UnityTransport>())
+            {
+                Debug.LogError("[Netcode] No transport has been selected!");
+                return false;
+            }
+            IsServer = asServer;
+            IsClient = asClient;
+            LocalClientId = ServerClientId;
+            SceneManager = new NetworkSceneManager(this);
+            if (!asServer) return true;
+            nextClientId = ServerClientId + 1;
+            servers.Add(this);
+            if (asClient) server = this;
+            OnServerStarted?.Invoke();
+            SpawnSceneObjects();
+            if (asClient) OnClientConnectedCallback?.Invoke(ServerClientId);
+            return true;
+        }
+
+        /// <summary>Spawns the network objects placed in the loaded scenes, as the server does when it starts or loads a scene.</summary>
+        internal void SpawnSceneObjects()
+        {
+            foreach (var o in FindObjectsOfType<NetworkObject>().Where(o => !o.IsSpawned)) o.SpawnBy(this, ServerClientId, false, true);
+        }
+
+        public void Shutdown()
+        {
+            if (!IsListening) return;
+            foreach (var client in remoteClients.ToList()) client.Lost();
+            foreach (var o in spawned.ToList()) o.Despawn(false);
+            if (server != null && server != this)
+            {
+                server.remoteClients.Remove(this);
+                server.OnClientDisconnectCallback?.Invoke(LocalClientId);
+            }
+            Clear();
+        }
+
+        void Lost()
+        {
+            ulong id = LocalClientId;
+            Clear();
+            OnClientDisconnectCallback?.Invoke(id);
+        }
+
+        void Clear()
+        {
+            servers.Remove(this);
+            remoteClients.Clear();
+            server = null;
+            IsServer = IsClient = false;
+            LocalClientId = ServerClientId;
+            SceneManager = null;
+        }
+    }
+
+    public enum SceneEventProgressStatus { Started, ServerOnlyAction }
+
+    public class NetworkSceneManager
+    {
+        readonly NetworkManager manager;
+
+        internal NetworkSceneManager(NetworkManager manager) { this.manager = manager; }
+
+        /// <summary>The server loads the scene for everyone (here the one process), then spawns the scene's network objects.</summary>
+        public SceneEventProgressStatus LoadScene(string sceneName, LoadSceneMode loadSceneMode)
+        {
+            if (!manager.IsServer)
+            {
+                Debug.LogWarning("[Netcode] Only the server can load scenes.");
+                return SceneEventProgressStatus.ServerOnlyAction;
+            }
+            UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(sceneName, loadSceneMode).completed += _ =>
+            {
+                if (manager && manager.IsServer) manager.SpawnSceneObjects();
+            };
+            return SceneEventProgressStatus.Started;
+        }
+    }
+}
