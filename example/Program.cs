@@ -42,10 +42,10 @@ while (!Engine.QuitRequested)
     string command = words.ElementAtOrDefault(0), name = words.ElementAtOrDefault(1), rest = words.ElementAtOrDefault(2) ?? "";
     switch (command)
     {
-        case "type" when Find<TMP_InputField>(name) is TMP_InputField field:
+        case "type" when SceneBuilder.Find<TMP_InputField>(name) is TMP_InputField field:
             field.text = rest;
             break;
-        case "click" when Find<Button>(name) is Button button:
+        case "click" when SceneBuilder.Find<Button>(name) is Button button:
             if (button.interactable) button.onClick.Invoke();
             else Console.WriteLine($"{name} can't be clicked now");
             break;
@@ -66,11 +66,6 @@ while (!Engine.QuitRequested)
     }
 }
 PlayerPrefs.Save();
-
-static T Find<T>(string name) where T : Component
-{
-    return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name);
-}
 
 // What the player sees: each active canvas with the fields to type into and the buttons to click.
 static string Describe()

@@ -51,9 +51,23 @@ namespace GameBackend
             var a = builder.Build();
             MapAccounts(a);
             MapPlayers(a);
+            MapProfile(a);
+            MapShop(a);
+            MapCars(a);
+            MapCampaign(a);
+            MapTimeAttack(a);
+            MapLobbies(a);
             a.MapFallback((HttpContext c) => Say(404, "No route for " + c.Request.Method + " " + c.Request.Path));
             return a;
         }
+
+        // The routes of each part of the game, in a file of their own.
+        static partial void MapProfile(WebApplication a);
+        static partial void MapShop(WebApplication a);
+        static partial void MapCars(WebApplication a);
+        static partial void MapCampaign(WebApplication a);
+        static partial void MapTimeAttack(WebApplication a);
+        static partial void MapLobbies(WebApplication a);
 
         /// <summary>Maps a route whose handler runs under the store's lock; with auth, a valid bearer token is required.</summary>
         internal static void Map(WebApplication a, string method, string path, bool auth, Func<Call, IResult> handler)

@@ -8,7 +8,7 @@ namespace GameBackend
 {
     public enum ObjectiveKind { POWERUP_USED, TIME, POSITION }
 
-    public class Player
+    public partial class Player
     {
         public string Id, UserId, Email, Username, Wallet, ProgressId, ImgUrl = "";
         public bool Verified, LevelUp, ClaimedFreeNft;
@@ -58,14 +58,14 @@ namespace GameBackend
         public Objective[] Objectives;
     }
 
-    public class Progress
+    public partial class Progress
     {
         public string Id, OwnedBy;
         public List<int> UnlockedChapters = new List<int> { 1 };
         public List<LevelProgress> Levels = new List<LevelProgress>();
     }
 
-    public class Store
+    public partial class Store
     {
         public float StartCoins = 500, StartGems = 0;
         public int StartFuel = 5, LevelsPerChapter = 10;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
 public class FrontEndTests : EngineTest
 {
     [Fact]
