@@ -24,9 +24,12 @@ public static class FirstScreen
     {
         var scene = new SceneBuilder();
 
-        SceneBuilder.Add<GameDataManager>(scene.Object("GameDataManager"), new { Link = LoadLink() });
+        SceneBuilder.Add<GameDataManager>(scene.Object("GameDataManager"), new { Link = LoadLink(), avtars = Avatars() });
         SceneBuilder.Add<New_LevelManager>(scene.Object("LevelManager"), new { LevelHolder = Levels() });
         SceneBuilder.Add<SpawnManager>(scene.Object("SpawnManager"));
+        SceneBuilder.Add<Thirdweb.Unity.ThirdwebManager>(scene.Object("ThirdwebManager"));
+        var tutorial = scene.Object("Tutorial");
+        SceneBuilder.Add<EnableOrDisableTutorial>(tutorial, new { tutorialPanel = scene.Object("TutorialPanel", tutorial, false), tutorialContent = scene.Object("TutorialContent", tutorial, false) });
 
         var loading = scene.Object("LoadingCanvas");
         var gear = scene.Object("GearLoading", loading, false);
@@ -48,7 +51,12 @@ public static class FirstScreen
         var resetOtpCanvas = scene.Object("ResetOTPCanvas", active: false);
         var resetCanvas = scene.Object("ResetPasswordCanvas", active: false);
         var walletCanvas = scene.Object("WalletCanvas", active: false);
-        SceneBuilder.Add<AuthenticationManager>(scene.Object("AuthenticationManager"), new { LoginCanvas = loginCanvas, WalletCanvas = walletCanvas });
+        var auth = SceneBuilder.Add<AuthenticationManager>(scene.Object("AuthenticationManager"), new { LoginCanvas = loginCanvas, WalletCanvas = walletCanvas });
+        Button(scene, loginCanvas, "WalletButton", auth.WalletCanvasUpdate);
+        var wallet = SceneBuilder.Add<WalletConnection>(walletCanvas, new { statusText = Text(scene, walletCanvas, "WalletStatus") });
+        wallet.OnLoggedIn.AddListener(_ => loginCanvas.SetActive(false));
+        Button(scene, walletCanvas, "GoogleButton", wallet.GoogleLogin);
+        Button(scene, walletCanvas, "AppleButton", wallet.AppleLogin);
 
         var loginEmail = Field(scene, loginCanvas, "LoginEmail");
         var loginPassword = Field(scene, loginCanvas, "LoginPassword");
@@ -116,6 +124,12 @@ public static class FirstScreen
         SceneBuilder.Set(reset, new { resetButton = Button(scene, resetCanvas, "ResetButton", reset.ResetPass) });
 
         scene.Wake();
+    }
+
+    /// <summary>The profile pictures GameDataManager holds; the player's picture is stored by id.</summary>
+    public static Avtar[] Avatars()
+    {
+        return Enumerable.Range(0, 4).Select(i => new Avtar { id = "avatar" + i, icon = Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 64, 64), Vector2.one / 2) }).ToArray();
     }
 
     /// <summary>The level manager's level slots: ten levels a world, three objectives a level, one time-attack level.</summary>

@@ -43,7 +43,7 @@ namespace GameBackend
         }
     }
 
-    public class Car { public string id, name, car_uid; }
+    public partial class Car { public string id, name, car_uid; }
 
     public class Weapon { public string type, id; public int level; public bool acquired; }
 
@@ -102,7 +102,7 @@ namespace GameBackend
             return p;
         }
 
-        /// <summary>A new player's progress: every world's levels, the first of each unlocked, three objectives each.</summary>
+        /// <summary>A new player's progress: every world's levels, the first City level unlocked, three objectives each.</summary>
         Progress NewProgress(string owner)
         {
             var g = new Progress { Id = NewId(), OwnedBy = owner };
@@ -113,7 +113,7 @@ namespace GameBackend
                     int place = n <= 3 ? 3 : n <= 7 ? 2 : 1, seconds = 100 + 10 * c - 3 * n, powerups = 1 + n / 3;
                     g.Levels.Add(new LevelProgress
                     {
-                        Id = NewId(), Chapter = c, Number = n, Unlocked = n == 1, Rewards = 50 * c + 10 * n,
+                        Id = NewId(), Chapter = c, Number = n, Unlocked = c == 1 && n == 1, Rewards = 50 * c + 10 * n,
                         Objectives = new[]
                         {
                             new Objective { Kind = ObjectiveKind.POSITION, Counter = place + 1, Task = $"Finish in position {place} or better" },

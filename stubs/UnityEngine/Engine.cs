@@ -105,6 +105,7 @@ namespace UnityEngine
             coroutines.Clear();
             timers.Clear();
             pendingStart.Clear();
+            SceneBuilders.Clear();
             fixedTimeLeft = 0f;
             QuitRequested = false;
             Time.ResetClock();

@@ -50,7 +50,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, null);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent = null)
         {
@@ -138,7 +138,7 @@ namespace UnityEngine
             if (type.IsValueType || !type.IsSerializable) return value;
             var clone = Activator.CreateInstance(type, true);
             map[value] = clone;
-            foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            foreach (var f in Fields(type))
             {
                 f.SetValue(clone, CopyValue(f.GetValue(value), map));
             }
@@ -150,7 +150,7 @@ namespace UnityEngine
             if (type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type)) return true;
             if (type.IsArray) return IsSerializable(type.GetElementType());
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(type.GetGenericArguments()[0]);
-            return !type.IsGenericType && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false)
+            return (!type.IsGenericType || type.Namespace == typeof(Events.UnityEvent).Namespace) && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false)
                 || type.Namespace == "UnityEngine" && type.IsValueType;
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's ScriptableObject and Resources (the engine does not run here): assets come from Engine.Assets, which the host fills as Unity's build would.
+// Stand-in for UnityEngine's ScriptableObject and Resources (the engine does not run here): assets come from Engine.Assets, which the host fills as Unity's build would, or from the prefab files the game ships (PrefabFile).
 using System;
 
 namespace UnityEngine
@@ -17,7 +17,7 @@ namespace UnityEngine
 
     public static class Resources
     {
-        public static Object Load(string path) => Engine.Assets.TryGetValue(path, out var asset) ? asset : null;
+        public static Object Load(string path) => Engine.Assets.TryGetValue(path, out var asset) && asset ? asset : PrefabFile.Load(path);
         public static T Load<T>(string path) where T : Object => Load(path) as T;
     }
 }

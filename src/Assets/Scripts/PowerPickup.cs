@@ -32,7 +32,7 @@ public class PowerPickUP : MonoBehaviour
                     break;
 
                 case "Nitro Boost":
-                    other.GetComponent<PlayerCar>().CarBoost();
+                    other.GetComponent<AICar>().CarBoost();
                     break;
                 case "Rocket Fire":
                     break;

@@ -160,11 +160,11 @@ public class GameDataManager : MonoBehaviour
         {
             string username = DataHolder.data.username;
             PlayerPrefs.SetInt("Loaded", 1);
-            PlayerPrefs.SetString("Username", username);
+            PlayerPrefs.SetString("UserName", username);
             var token = DataHolder.access_token;
             AccessToken = token;
             PlayerPrefs.SetString("Token", token);
-            PlayerPrefs.SetString("user_progress_id", DataHolder.data.user_progress_id);
+            PlayerPrefs.SetString("UserProgressId", DataHolder.data.user_progress_id);
             New_LevelManager.Instance.ReqPlayerLevelData();
             PlayerPrefs.Save();
             if (!Microsoft.IdentityModel.Tokens.CollectionUtilities.IsNullOrEmpty(DataHolder.data.wallet_address))
@@ -277,6 +277,7 @@ public class GameDataManager : MonoBehaviour
             yield break;
         }
 
+        CarDataLoaded = false;
         string carAsNft = Link.Link_NftCar();
         WWWForm form = new WWWForm();
         form.AddField("wallet_address", DataHolder.data.wallet_address);
@@ -399,6 +400,7 @@ public class GameDataManager : MonoBehaviour
         {
             request.SetRequestHeader("Authorization", "Bearer " + GameDataManager.instance.GetToken());
             yield return request.SendWebRequest();
+            FuelUpdate();
         }
     }
 

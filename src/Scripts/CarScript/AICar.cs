@@ -788,10 +788,10 @@ public class AICar : MonoBehaviour
 
    public void HealthBoost()
     {
-        if (!Mathf.Approximately(currentCarHealth, maxCarHealth))
+        if (!Mathf.Approximately(currentHealth, maxHealth))
         {
             healthVFX.SetActive(true);
-            currentCarHealth += healthBoost;
+            currentHealth += healthBoost;
         }
     }
 

@@ -84,6 +84,7 @@ public class CarManager : MonoBehaviour
             currentObject.SetActive(false);
         }
 
+        index = selectedOption;
         currentObject = carObjects[index];
         currentObject.SetActive(true);
 

@@ -14,6 +14,11 @@ public partial class ResetPassword : MonoBehaviour
     [SerializeField] private TMP_Text statusText;
     [SerializeField] private GameObject loginCanvas;
 
+    void Start()
+    {
+        newPassField.onValueChanged.AddListener(HandlePasswordChange);
+    }
+
     private bool ValidateEmail(string email)
     {
         // Define a regular expression for a basic email pattern

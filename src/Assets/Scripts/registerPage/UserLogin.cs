@@ -97,6 +97,7 @@ public partial class UserLogin : MonoBehaviour
         using (UnityWebRequest request = UnityWebRequest.Post(GameDataManager.instance.Link.Link_Login(), form))
         {
             yield return request.SendWebRequest();
+            LoadingCanvas.Instance.DisableAllLoadingScreens();
 
             if (request.result == UnityWebRequest.Result.Success)
             {

@@ -28,7 +28,7 @@ public class UsernameEdit : MonoBehaviour
 
     void SaveUsername(string newUsername)
     {
-        PlayerPrefs.SetString("Username", newUsername); // Save new username
+        PlayerPrefs.SetString("UserName", newUsername); // Save new username
         PlayerPrefs.Save();
 
         usernameText.text = newUsername; // Update text UI

@@ -117,7 +117,7 @@ public class FuelPruchase : MonoBehaviour
         webRequest.SetRequestHeader("Authorization", "Bearer " + GameDataManager.instance.GetToken());
         yield return webRequest.SendWebRequest();
 
-        if (webRequest.result == UnityWebRequest.Result.Success)
+        if (webRequest.result != UnityWebRequest.Result.ConnectionError)
         {
             // Handling responses based on the HTTP status code
             switch (webRequest.responseCode)

@@ -188,6 +188,7 @@ public class PlayerProfile : MonoBehaviour
         PlayerPrefs.DeleteKey("UserId");
         PlayerPrefs.DeleteKey("UserProgressId");
         PlayerPrefs.DeleteKey("WalletAddress");
+        PlayerPrefs.DeleteKey("Loaded");
         PlayerPrefs.Save(); // Ensure changes are saved
 
         // Destroy the profile instance

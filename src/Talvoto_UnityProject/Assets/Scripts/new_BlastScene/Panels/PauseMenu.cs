@@ -143,6 +143,12 @@ public class PauseMenu : MonoBehaviour
             isAudioMute = false;
         }
     }
+    public void PauseGame()
+    {
+        Time.timeScale = 0;
+        pausePanelCanvas.SetActive(true);
+    }
+
     private void ResumeGame()
     {
         Time.timeScale = 1;

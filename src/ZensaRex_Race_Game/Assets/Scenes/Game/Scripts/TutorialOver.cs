@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class TutorialOver : MonoBehaviour
 {
-    private DialogueManager dialogueManager;
+    [SerializeField] private DialogueManager dialogueManager;
     
     private void OnTriggerEnter2D(Collider2D collision)
     {
