@@ -13,7 +13,8 @@ string server = GameServer.Start(0);
 Environment.SetEnvironmentVariable("GAME_SERVER_URL", server);
 Console.WriteLine($"Game server stand-in at {server}");
 TMP_Text.TextChanged += (text, value) => Console.WriteLine($"[{text.name}] {value}");
-FirstScreen.Build();
+if (Application.isBatchMode) MultiplayerScene.Build(); // headless: the dedicated server, started by ServerBootstrap from the matchmaker payload
+else FirstScreen.Build();
 
 var lines = new BlockingCollection<string>();
 new Thread(() =>

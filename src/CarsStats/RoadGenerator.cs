@@ -30,7 +30,7 @@ public class RoadGenerator : MonoBehaviour
             }
 
             // Set the position of the road segment
-            roadSegment.transform.position = new Vector3(0f, 0f, i * roadLength);
+            roadSegment.transform.position = new Vector3(i * roadLength, 0f, 0f);
 
             // Set the parent of the road segment as the generated road object
             roadSegment.transform.parent = transform;

@@ -810,7 +810,7 @@ public class PlayerCar : NetworkBehaviour
         if (!isBoostOn && hasPowerUp)
         {
             isBoostOn = true;
-            StartCoroutine(NitroBoost());
+            NitroBoostServerRpc();
         }
     }
     

@@ -47,6 +47,7 @@ namespace UnityEngine.AddressableAssets
     [Serializable]
     public class AssetReferenceGameObject : AssetReference
     {
+        AssetReferenceGameObject() { } // for Instantiate, which copies a prefab's references as Unity's serializer does
         public AssetReferenceGameObject(string guid) : base(guid) { }
         public AssetReferenceGameObject(GameObject asset) : base(asset) { }
     }

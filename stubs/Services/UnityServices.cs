@@ -17,6 +17,13 @@ namespace Unity.Services.Core
             State = ServicesInitializationState.Initialized;
             return Task.CompletedTask;
         }
+
+        /// <summary>A new run of the game (Engine.Reset) starts uninitialized and signed out, as a new process does.</summary>
+        internal static void Reset()
+        {
+            State = ServicesInitializationState.Uninitialized;
+            Authentication.AuthenticationService.Instance.PlayerId = null;
+        }
     }
 }
 
@@ -29,7 +36,7 @@ namespace Unity.Services.Authentication
         public static AuthenticationService Instance { get; } = new AuthenticationService();
 
         /// <summary>The anonymous player's id: random, made at the first sign-in and kept for the session.</summary>
-        public string PlayerId { get; private set; }
+        public string PlayerId { get; internal set; }
         public bool IsSignedIn => PlayerId != null;
 
         public Task SignInAnonymouslyAsync()

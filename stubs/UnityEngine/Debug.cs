@@ -34,7 +34,8 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
         internal static void Raise(string text, LogType type) => logMessageReceived?.Invoke(text, "", type);
 
-        public static bool isBatchMode => Environment.GetCommandLineArgs().Contains("-batchmode");
+        /// <summary>True when -batchmode is on the command line; a host running a headless game in-process may set it.</summary>
+        public static bool isBatchMode { get; set; } = Environment.GetCommandLineArgs().Contains("-batchmode");
         public static bool isPlaying => true;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate { get; set; } = -1;

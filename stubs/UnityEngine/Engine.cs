@@ -110,6 +110,7 @@ namespace UnityEngine
             QuitRequested = false;
             Time.ResetClock();
             SceneManager.ResetScenes();
+            Unity.Services.Core.UnityServices.Reset();
         }
 
         static void UseContext()

@@ -30,6 +30,8 @@ namespace UnityEngine
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && (transform.parent == null ? scene != Engine.assetScene : transform.parent.gameObject.activeInHierarchy);
         public bool CompareTag(string other) => tag == other;
+        // A prefab asset's objects are active by their own flags (Unity finds the components of active objects in prefabs).
+        internal bool activeInAsset => active && (transform.parent == null ? scene == Engine.assetScene : transform.parent.gameObject.activeInAsset);
 
         public void SetActive(bool value)
         {
@@ -62,7 +64,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
-            return transform.Subtree().Where(t => includeInactive || t.gameObject.activeInHierarchy)
+            return transform.Subtree().Where(t => includeInactive || t.gameObject.activeInHierarchy || t.gameObject.activeInAsset)
                 .SelectMany(t => t.gameObject.GetComponents<T>()).ToArray();
         }
         public T GetComponentInParent<T>()

@@ -29,7 +29,7 @@ public abstract class RaceLevel : EngineTest
     protected static PlayerCar StartRace(params string[] powerUps)
     {
         Build(powerUps);
-        while (!Object.FindObjectOfType<Countdown>().isCountDownComplete) Engine.Step();
+        for (int frame = 0; frame < 600 && !Object.FindObjectOfType<Countdown>().isCountDownComplete; frame++) Engine.Step();
         return Car;
     }
 
@@ -146,7 +146,7 @@ public abstract class RaceLevel : EngineTest
             Tick1 = Make("Tick1", menu, false), Tick2 = Make("Tick2", menu, false), Tick3 = Make("Tick3", menu, false),
             Txt_Obj1 = Txt("Objective1", menu), Txt_Obj2 = Txt("Objective2", menu), Txt_Obj3 = Txt("Objective3", menu),
         });
-        Press<Button>("PauseButton", hud, pause.PauseGame);
+        Press<Button>("PauseButton", hud, () => New_LevelManager.Instance.Event_Pause());
         Press<Button>("SoundButton", menu, pause.SoundManagement);
 
         var manager = Make("GameManager", tag: "GameManager");

@@ -139,7 +139,7 @@ public class Leaderboard : MonoBehaviour
         }
 
         // Clear any unused rank, username, and time slots
-        for (int i = count; i < 5; i++)
+        for (int i = count; i < 10; i++)
         {
             if (rankTexts[i] != null && usernameTexts[i] != null && timeTexts[i] != null)
             {

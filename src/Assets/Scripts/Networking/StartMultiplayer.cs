@@ -13,7 +13,7 @@ public class StartMultiplayer : MonoBehaviour
         Debug.Log("Starting Multiplayer Mode...");
 
         // Start Netcode Host if not already running
-        if (NetworkManager.Singleton != null && NetworkManager.Singleton.IsClient || NetworkManager.Singleton.IsServer)
+        if (NetworkManager.Singleton != null && (NetworkManager.Singleton.IsClient || NetworkManager.Singleton.IsServer))
         {
             Debug.Log("Multiplayer session already running.");
         }

@@ -1,9 +1,8 @@
-using System;
 using System.Collections;
 using UnityEngine;
 
-// The scorpion's acid (DesertGameEndAnimation sets its strength by LevelType): a car it touches loses
-// damagePerSecond health each second for damageDuration seconds, even after the acid is gone.
+// The scorpion's acid (DesertGameEndAnimation sets its strength by LevelType): the car it touches loses
+// damagePerSecond health each second for damageDuration seconds, with the car's damage-over-time effect on.
 public class AcidDamage : MonoBehaviour
 {
     public float damageDuration;
@@ -13,33 +12,22 @@ public class AcidDamage : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        if (hasHit)
-        {
-            return;
-        }
-        if (collision.CompareTag("Player") && collision.TryGetComponent(out PlayerCar player))
+        if (!hasHit && collision.CompareTag("Player"))
         {
             hasHit = true;
-            player.StartCoroutine(Burn(player.TakeDamage, player.PlayDPSEffect, player.StopDPSEffect));
-        }
-        else if (collision.CompareTag("Enemy") && collision.TryGetComponent(out AICar aiCar))
-        {
-            hasHit = true;
-            aiCar.StartCoroutine(Burn(aiCar.TakeDamage, null, null));
+            PlayerCar playerCar = collision.GetComponent<PlayerCar>();
+            playerCar.StartCoroutine(Burn(playerCar));
         }
     }
 
-    private IEnumerator Burn(Action<float> takeDamage, Action onStart, Action onEnd)
+    private IEnumerator Burn(PlayerCar playerCar)
     {
-        onStart?.Invoke();
-        float elapsed = 0f;
-        while (elapsed < damageDuration)
+        playerCar.PlayDPSEffect();
+        for (float elapsed = 0f; elapsed < damageDuration; elapsed += Time.deltaTime)
         {
             yield return null;
-            float step = Mathf.Min(Time.deltaTime, damageDuration - elapsed);
-            elapsed += step;
-            takeDamage(damagePerSecond * step);
+            playerCar.TakeDamage(damagePerSecond * Mathf.Min(Time.deltaTime, damageDuration - elapsed));
         }
-        onEnd?.Invoke();
+        playerCar.StopDPSEffect();
     }
 }

@@ -57,7 +57,7 @@ public class TimeAttackRaceOverCanvasScript : MonoBehaviour
 
     public void SetPlayerTime(float time)
     {
-
+        statsPanel.GetComponent<LevelEndStatsTimeAttack>().playerFinishTime = time;
     }
 
     public void Win()

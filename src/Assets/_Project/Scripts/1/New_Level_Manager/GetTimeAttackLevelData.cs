@@ -68,6 +68,7 @@ public void GetLevelData()
             {
                 // Set only one active level
                 levelReward = timeAttack.level_reward;
+                levelNumber = timeAttack.level_number;
                 expiryDateTime = DateTime.Parse(timeAttack.expiry_time, null, System.Globalization.DateTimeStyles.RoundtripKind);
                 isTimeAttackActive = true;
 

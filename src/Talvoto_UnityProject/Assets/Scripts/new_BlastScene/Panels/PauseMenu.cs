@@ -58,6 +58,7 @@ public class PauseMenu : MonoBehaviour
         if (New_LevelManager.Instance != null)
         {
             New_LevelManager.Instance.Home += Home;
+            New_LevelManager.Instance.Pause += PauseGame;
         }
         else
         {
@@ -102,6 +103,7 @@ public class PauseMenu : MonoBehaviour
         if (New_LevelManager.Instance != null)
         {
             New_LevelManager.Instance.Home -= Home;
+            New_LevelManager.Instance.Pause -= PauseGame;
         }
         else
         {
@@ -143,7 +145,7 @@ public class PauseMenu : MonoBehaviour
             isAudioMute = false;
         }
     }
-    public void PauseGame()
+    private void PauseGame()
     {
         Time.timeScale = 0;
         pausePanelCanvas.SetActive(true);
