@@ -7,6 +7,6 @@ public class FreeParallax : MonoBehaviour
 
     void Update()
     {
-        foreach (Transform layer in transform) layer.Translate(Speed * Time.deltaTime, 0f, 0f);
+        foreach (Transform layer in transform) layer.Translate(Vector3.right * (Speed * Time.deltaTime));
     }
 }

@@ -23,10 +23,7 @@ namespace UnityEngine
         public static void LogError(object message, Object context) => Write(LogType.Error, message);
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
     }
-
-    public enum RuntimePlatform { LinuxPlayer, WindowsPlayer, OSXPlayer, Android, IPhonePlayer, WebGLPlayer }
 
     public static class Application
     {
@@ -36,8 +33,6 @@ namespace UnityEngine
 
         /// <summary>True when -batchmode is on the command line; a host running a headless game in-process may set it.</summary>
         public static bool isBatchMode { get; set; } = Environment.GetCommandLineArgs().Contains("-batchmode");
-        public static bool isPlaying => true;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate { get; set; } = -1;
         public static string dataPath => AppContext.BaseDirectory;
 

@@ -23,11 +23,6 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine((IEnumerator)Engine.Method(GetType(), methodName).Invoke(this, null));
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             if (routine != null) Engine.coroutines.Remove(routine);
@@ -57,7 +52,6 @@ namespace UnityEngine
 
         public void CancelInvoke() => Engine.timers.RemoveAll(t => t.owner == this);
         public void CancelInvoke(string methodName) => Engine.timers.RemoveAll(t => t.owner == this && t.method == methodName);
-        public bool IsInvoking(string methodName) => Engine.timers.Any(t => t.owner == this && t.method == methodName);
 
         public static void print(object message) => Debug.Log(message);
     }
@@ -152,10 +146,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -190,7 +180,6 @@ namespace UnityEngine
         internal Func<bool> finished = () => true;
         public bool isDone => finished();
         public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
         internal Action<AsyncOperation> onCompleted;
         public event Action<AsyncOperation> completed
         {

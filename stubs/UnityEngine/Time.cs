@@ -8,28 +8,21 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - levelLoadTime;
         public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get => scale; set => scale = Mathf.Max(0f, value); }
-        static float levelLoadTime;
 
         internal static void Advance(float seconds)
         {
-            unscaledDeltaTime = seconds;
             unscaledTime += seconds;
             deltaTime = seconds * scale;
             time += deltaTime;
             frameCount++;
         }
 
-        internal static void LevelLoaded() => levelLoadTime = time;
-
         internal static void ResetClock()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = levelLoadTime = 0f;
+            time = deltaTime = unscaledTime = 0f;
             frameCount = 0;
             scale = 1f;
         }

@@ -14,7 +14,6 @@ namespace UnityEngine.SceneManagement
         public Scene(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
         public string name { get; }
         public int buildIndex { get; }
-        public bool IsValid() => name != null;
         public static bool operator ==(Scene a, Scene b) => a.name == b.name && a.buildIndex == b.buildIndex;
         public static bool operator !=(Scene a, Scene b) => !(a == b);
         public override bool Equals(object o) => o is Scene s && s == this;
@@ -42,8 +41,6 @@ namespace UnityEngine.SceneManagement
                 return buildScenes;
             }
         }
-
-        public static int sceneCountInBuildSettings => BuildScenes.Count;
 
         public static Scene GetActiveScene()
         {
@@ -78,7 +75,6 @@ namespace UnityEngine.SceneManagement
                     Engine.DestroyNow(go);
                 }
                 active = scene;
-                Time.LevelLoaded();
                 if (Engine.SceneBuilders.TryGetValue(scene.name, out var build)) build();
                 pending.RemoveAt(0);
                 Debug.Log($"Scene loaded: {scene.name}");
