@@ -102,8 +102,11 @@ public class AccountTests : EngineTest
         Assert.EndsWith("Missing uppercase letter.", Text("SignUpStatus"));
         Assert.False(signUp.interactable);
 
-        LogInWith("not-an-email", "Abcdef1!");
-        Assert.Equal("Please check your email and password.", Text("LoginStatus"));
+        foreach (var (email, password) in new[] { ("not-an-email", "Abcdef1!"), ("new@example.com", "Has space#1"), ("new@example.com", "Abcdef1!" + new string('x', 93)) })
+        {
+            LogInWith(email, password);
+            Assert.Equal("Please check your email and password.", Text("LoginStatus"));
+        }
         Assert.False(Shown("GearLoading"));
     }
 
@@ -133,16 +136,19 @@ public class AccountTests : EngineTest
         WaitFor(() => Shown("ResetPasswordCanvas") && !Shown("ForgotPasswordCanvas"));
         Engine.Step();
 
-        Type("NewPassword", "newpass2");
-        Assert.False(SceneBuilder.Find<Button>("ResetButton").interactable);
-        Type("NewPassword", "New#Pass2");
+        foreach (var refused in new[] { "newpass2", "New#Pass2", "New #Pass22", "New#Pass22" + new string('x', 91) })
+        {
+            Type("NewPassword", refused);
+            Assert.False(SceneBuilder.Find<Button>("ResetButton").interactable);
+        }
+        Type("NewPassword", "New#Pass22");
         Assert.True(SceneBuilder.Find<Button>("ResetButton").interactable);
         Click("ResetButton");
         WaitFor(() => !Shown("ResetPasswordCanvas"));
 
         LogInWith("racer@example.com", "Secret#123");
         WaitFor(() => Text("LoginStatus") == "Invalid email or password");
-        LogInWith("racer@example.com", "New#Pass2");
+        LogInWith("racer@example.com", "New#Pass22");
         WaitFor(() => GameDataManager.instance.DataHolder?.data?._id == player.Id);
     }
 
@@ -239,9 +245,10 @@ public class AccountTests : EngineTest
         WaitFor(() => PlayerPrefs.GetInt("Loaded") == 1);
         Engine.Reset();
         intro();
-        Engine.Run(2f);
-        Assert.False(Shown("LoginCanvas") || Shown("MainMenu"));
-        Assert.True(Shown("Splash"));
+        WaitFor(() => Shown("MainMenu"));
+        Assert.False(Shown("LoginCanvas") || Shown("Splash"));
+        var data = GameDataManager.instance.DataHolder.data;
+        Assert.Equal(("racer", player.Id, player.ProgressId), (data.username, data._id, data.user_progress_id));
         Assert.Same(player, GameServer.Store.ByToken(GameDataManager.instance.GetToken()));
     }
 

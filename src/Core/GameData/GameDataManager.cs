@@ -75,7 +75,7 @@ public class GameDataManager : MonoBehaviour
             var userId = PlayerPrefs.GetString("UserId");
             var userProgressId = PlayerPrefs.GetString("UserProgressId");
 
-            if (string.IsNullOrEmpty(token) || string.IsNullOrEmpty(walletAddress))
+            if (string.IsNullOrEmpty(token))
             {
                 Debug.LogError("Token is null or empty");
                 return;

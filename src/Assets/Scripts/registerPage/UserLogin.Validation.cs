@@ -2,10 +2,10 @@ using System.Linq;
 
 public partial class UserLogin
 {
-    // Sign-up's password rules (UserSignUp): at least 8 characters, with upper and lower case letters, a digit and a special character.
+    // The rules HandlePasswordChange states: 8-100 characters, upper and lower case letters, a digit, a special character, no spaces.
     private bool ValidatePassword(string password)
     {
-        return password != null && password.Length >= 8 && password.Any(char.IsUpper) && password.Any(char.IsLower)
+        return password != null && password.Length >= 8 && password.Length <= 100 && !password.Any(char.IsWhiteSpace) && password.Any(char.IsUpper) && password.Any(char.IsLower)
             && password.Any(char.IsDigit) && password.Any(c => !char.IsLetterOrDigit(c) && !char.IsWhiteSpace(c));
     }
 }

@@ -116,6 +116,9 @@ public partial class UserLogin : MonoBehaviour
                     PlayerPrefs.SetString("Pass",password);
                     PlayerPrefs.SetString("UserName",playerData.data.username);
                     PlayerPrefs.SetString("Token", playerData.access_token);
+                    PlayerPrefs.SetString("UserId", playerData.data._id);
+                    PlayerPrefs.SetString("UserProgressId", playerData.data.user_progress_id);
+                    PlayerPrefs.SetString("WalletAddress", playerData.data.wallet_address);
 
                     GameDataManager.instance.SetToken(playerData.access_token);
                     GameDataManager.instance.DataHolder = playerData;                  
