@@ -69,6 +69,7 @@ namespace GameBackend
     {
         public float StartCoins = 500, StartGems = 0;
         public int StartFuel = 5, LevelsPerChapter = 10;
+        public string StartAvatar = "avatar0";
         public string[] ChapterNames = { "City", "Desert", "Space" };
         public TimeSpan CodeLifetime = TimeSpan.FromMinutes(10);
         public readonly Dictionary<string, Player> Players = new Dictionary<string, Player>();
@@ -93,7 +94,7 @@ namespace GameBackend
             var p = new Player
             {
                 Id = NewId(), UserId = (++userCount + 100000).ToString(), Email = email, Username = username, Wallet = wallet,
-                Coins = StartCoins, Gems = StartGems, Fuel = StartFuel,
+                Coins = StartCoins, Gems = StartGems, Fuel = StartFuel, OwnedAvatars = { StartAvatar },
             };
             var g = NewProgress(p.Id);
             p.ProgressId = g.Id;

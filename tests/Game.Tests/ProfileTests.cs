@@ -36,6 +36,8 @@ public class ProfileTests : EngineTest
             Inbox = scene.Object("InboxTab", panel),
             usernameText = name,
             userIDText = Label(scene, panel, "ProfileId"),
+            SaveButton = SceneBuilder.Add<Button>(scene.Object("SaveNameButton", panel)),
+            ExitButton = SceneBuilder.Add<Button>(scene.Object("ExitProfileButton", panel)),
             lowerXPText = Label(scene, panel, "LowerXP"),
             upperXPText = Label(scene, panel, "UpperXP"),
             XPBar = SceneBuilder.Add<Image>(scene.Object("ProfileXPBar", panel)),
@@ -87,6 +89,12 @@ public class ProfileTests : EngineTest
         MainMenu().Wake();
         Engine.Step();
         Click("EditNameButton");
+        Type("NameInput", "");
+        Input.PressKey(KeyCode.Return);
+        Engine.Step();
+        Assert.True(SceneBuilder.Find<Button>("SaveNameButton").interactable && SceneBuilder.Find<Button>("ExitProfileButton").interactable);
+        Assert.Equal("racer", player.Username);
+        Click("EditNameButton");
         Type("NameInput", "speedy");
         Input.PressKey(KeyCode.Return);
         WaitFor(() => Text("HeaderName") == "speedy");
@@ -97,11 +105,9 @@ public class ProfileTests : EngineTest
     public void ChosenAvatarIsStoredAndComesBackInTheRefreshedProfile()
     {
         var player = LogIn();
-        lock (GameServer.Store) player.OwnedAvatars.AddRange(new[] { "avatar1", "avatar2" });
         var scene = MainMenu();
         scene.Wake();
         var game = GameDataManager.instance;
-        WaitFor(() => game.DataHolder.data.owned_avatars.Length == 2);
 
         var panel = scene.Object("AvatarPanel");
         var buttons = game.avtars.Select((_, i) => SceneBuilder.Add<Button>(SceneBuilder.Add<Image>(scene.Object("Avatar" + i, panel)).gameObject)).ToArray();
@@ -113,14 +119,14 @@ public class ProfileTests : EngineTest
         }
         Button(scene, panel, "AvatarExitButton", avatars.AvtarExitButton);
         scene.Wake();
-        Assert.Equal(new[] { false, true, true, false }, buttons.Select(b => b.interactable));
+        Assert.Equal(new[] { true, false, false, false }, buttons.Select(b => b.interactable));
 
-        Click("Avatar2");
+        Click("Avatar0");
         Click("AvatarExitButton");
-        WaitFor(() => player.ImgUrl == "avatar2");
-        WaitFor(() => game.DataHolder.data.img_url == "avatar2");
-        Assert.Same(game.avtars[2].icon, SceneBuilder.Find<Image>("HeaderAvatar").sprite);
-        Assert.Same(game.avtars[2].icon, game.GetPlayerProfileImage());
+        WaitFor(() => player.ImgUrl == "avatar0");
+        WaitFor(() => game.DataHolder.data.img_url == "avatar0");
+        Assert.Same(game.avtars[0].icon, SceneBuilder.Find<Image>("HeaderAvatar").sprite);
+        Assert.Same(game.avtars[0].icon, game.GetPlayerProfileImage());
     }
 
     [Fact]

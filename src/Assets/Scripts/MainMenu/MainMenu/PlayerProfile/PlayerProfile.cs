@@ -112,9 +112,6 @@ public class PlayerProfile : MonoBehaviour
     IEnumerator Cor_SendUserName()
     {
 
-        if (SaveButton != null) { SaveButton.interactable = false; }
-        if (ExitButton != null) { ExitButton.interactable = false; }
-
         // Ensure GameDataManager is not null before accessing it
         gameDataManager = GameDataManager.instance;
 
@@ -137,6 +134,9 @@ public class PlayerProfile : MonoBehaviour
             Debug.LogError("Username is empty!");
             yield break;
         }
+
+        if (SaveButton != null) { SaveButton.interactable = false; }
+        if (ExitButton != null) { ExitButton.interactable = false; }
 
         var webRequest = UnityWebRequest.Post(
             gameDataManager.Link.Link_SaveProfileImage() + gameDataManager.DataHolder.data._id,
