@@ -31,7 +31,7 @@ public class CampaignTests : EngineTest
     /// <summary>The level manager's chapters as its prefab holds them; every level prefab is an addressable of the build.</summary>
     static void Chapters()
     {
-        Levels.ChapterData = new[] { WorldType.CITYDAY, WorldType.DESERT }.Select(world =>
+        Levels.ChapterData = new[] { WorldType.CITYDAY, WorldType.DESERT, WorldType.SPACE }.Select(world =>
         {
             var chapter = ScriptableObject.CreateInstance<LevelScriptableobject>();
             chapter.Levels = Enumerable.Range(1, 10).Select(n =>
@@ -144,6 +144,7 @@ public class CampaignTests : EngineTest
         Assert.Equal(new[] { true, false, false }, new[] { city[0].unlocked, city[1].unlocked, Levels.LevelHolder.Desert[0].unlocked });
         Assert.Equal(new[] { EnumObjective.POSITION, EnumObjective.TIME, EnumObjective.POWERUP_USED }, city[0].objective.Select(o => o.Objective));
         Assert.Equal(107f, city[0].objective[1].ObjectiveDetailCounter);
+        Assert.Equal("01", Levels.LevelHolder.Desert[0].level);
 
         Menu();
         Engine.SceneBuilders["SelectionScreen"] = () =>
@@ -165,7 +166,7 @@ public class CampaignTests : EngineTest
         Click("City");
         Assert.Equal(WorldType.CITYDAY, Levels.WorldType);
 
-        Assert.Equal("01", Text("CardText0"));
+        Assert.Equal(("01", "10"), (Text("CardText0"), Text("CardText9")));
         Assert.Null(GameObject.Find("Lock0"));
         Assert.NotNull(GameObject.Find("Lock1"));
         Click("LevelButton0");
@@ -230,16 +231,31 @@ public class CampaignTests : EngineTest
     {
         var player = Begin();
         lock (GameServer.Store) Stored(player, 1, 10).Unlocked = true;
+        Chapters();
         Levels.WorldType = WorldType.CITYDAY;
         Levels.levelToLoad = 10;
-        Levels.Levstring();
+        SceneManager.LoadScene("Play");
+        Engine.Run(0.1f);
 
+        Finish(2, 60f, 5);
+        WaitFor(() => Levels.CoinReward == "0");
+        Assert.False(Stored(player, 1, 10).Completed || Stored(player, 2, 1).Unlocked);
+        SceneManager.LoadScene("Play");
+        Engine.Run(0.1f);
         Finish(1, 60f, 5);
         WaitFor(() => Stored(player, 2, 1).Unlocked);
         lock (GameServer.Store) Assert.Equal(new[] { 1, 2 }, GameServer.Store.Progress[player.ProgressId].UnlockedChapters);
         Levels.ReqPlayerLevelData();
         WaitFor(() => Levels.LevelHolder.Desert[0].unlocked);
         Assert.False(Levels.LevelHolder.Space[0].unlocked);
+
+        Levels.LoadNextLevel();
+        Engine.Run(0.1f);
+        Assert.NotNull(GameObject.Find("DESERT1(Clone)"));
+        Levels.levelToLoad = 10;
+        Levels.LoadNextLevel();
+        Engine.Run(0.1f);
+        Assert.NotNull(GameObject.Find("SPACE1(Clone)"));
     }
 
     [Fact]
@@ -255,7 +271,8 @@ public class CampaignTests : EngineTest
         // City 1: finish 3rd or better, under 107 s, one power-up.
         Finish(4, 107f, 0);
         Assert.Equal(new[] { false, false, false }, Marked());
-        WaitFor(() => Stored(player, 1, 1).Completed);
+        WaitFor(() => Levels.CoinReward == "0");
+        Assert.False(Stored(player, 1, 1).Completed || Levels.LevelHolder.City[0].Completed);
         Click("RestartButton");
         WaitFor(() => Levels.isloaded);
         Assert.Equal(3, GameDataManager.instance.DataHolder.data.fuel_left);

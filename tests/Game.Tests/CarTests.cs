@@ -148,7 +148,7 @@ public class CarTests : EngineTest
     [Fact]
     public void GarageShowsTheOwnedCarAndAnUpgradeRaisesItsLevel()
     {
-        var player = Owner(("car-rookie", 0));
+        var player = Owner(("car-rookie", 0), ("car-viper", 0));
         var scene = new SceneBuilder();
         var canvas = scene.Object("Garage");
         var garage = Ui<OuterGarageCanvas>(scene, canvas);
@@ -164,10 +164,13 @@ public class CarTests : EngineTest
         Assert.Equal(("200", "108", 1), (Text("t_UpGradeCost"), Text("t_Speed"), Stars.Count(s => s.activeSelf)));
         Assert.Equal((1, 400f), (player.Cars[0].level, player.Coins));
 
-        lock (GameServer.Store) player.Coins = 150;
+        Click("ClassB");
+        Click("UpgradeButton");
+        Assert.Equal("Car Upgraded Successfully!!!!", Message());
+        Assert.Equal(("Viper", "600", 1), (Text("G_CarName"), Text("t_UpGradeCost"), Stars.Count(s => s.activeSelf)));
         Click("UpgradeButton");
         Assert.Equal("You don't have enough coins.", Message());
-        Assert.Equal(1, player.Cars[0].level);
+        Assert.Equal(("Viper", 1, 1, 100f), (Text("G_CarName"), player.Cars[0].level, player.Cars[1].level, player.Coins));
     }
 
     [Fact]

@@ -304,7 +304,7 @@ public class New_LevelManager : MonoBehaviour
 
         required.unlocked = level.unlocked;
 
-        if (i < 10) {
+        if (level.level_number < 10) {
             required.level = "0" + level.level_number.ToString();
         } else {
             required.level = level.level_number.ToString();
@@ -353,8 +353,6 @@ public class New_LevelManager : MonoBehaviour
                 objectiveClearcounter++;
             }
         }
-
-        CurrentLevelData.Completed = true;
 
         if (CurrentLevelData.objective[0].completed)
         {
@@ -616,11 +614,10 @@ public class New_LevelManager : MonoBehaviour
                     case EnumObjective.POSITION:
                         {
                             if (obj.ObjectiveDetailCounter > CurrentLevelData.PlayerDetails.Position)
-                                obj.completed = true;
+                                obj.completed = CurrentLevelData.Completed = true;
                             else
                             {
                                 obj.completed = false;
-                                CurrentLevelData.Completed = true;
                             }
                             break;
                         }
@@ -639,10 +636,10 @@ public class New_LevelManager : MonoBehaviour
             switch (WorldType)
             {
                 case WorldType.CITYDAY:
-                    WorldType = WorldType.CITYDAY;
+                    WorldType = WorldType.DESERT;
                     break;
                 case WorldType.DESERT:
-                    WorldType = WorldType.CITYDAY;
+                    WorldType = WorldType.SPACE;
                     break;
                 case WorldType.SPACE:
                     WorldType = WorldType.CITYDAY;

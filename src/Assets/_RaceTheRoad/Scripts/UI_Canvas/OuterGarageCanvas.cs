@@ -148,7 +148,7 @@ public class OuterGarageCanvas : MonoBehaviour
         OwnedCars = spawnManager.GetPlayerCars(false);
 
         // Initialize garage once
-        for (int i = 0; i < buttons.Length; i++)
+        for (int i = 0; Initial && i < buttons.Length; i++)
         {
             carClass = (CarClass)i;
             CurrentCarList.Clear();
@@ -193,6 +193,7 @@ public class OuterGarageCanvas : MonoBehaviour
         }
 
 
+        SelectedClassOption = i;
         DeselectButtons(i);
         switch (i)
         {
