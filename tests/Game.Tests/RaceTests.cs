@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -76,6 +77,13 @@ public class RaceTests : RaceLevel
         Assert.Equal(1f, Time.timeScale);
         Assert.Null(GameObject.Find("GameOverPanel"));
         Assert.NotNull(Car);
+
+        Car.TakeDamage(Health);
+        Engine.Run(4.5f);
+        Click("HomeButton");
+        Engine.Step();
+        Assert.Equal("Home", SceneManager.GetActiveScene().name);
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Theory]
@@ -206,7 +214,9 @@ public class RaceTests : RaceLevel
     {
         var car = StartRace();
         Engine.Run(1.5f);
+        Assert.Null(GameObject.Find("PauseCanvas(Clone)"));
         Click("PauseButton");
+        Assert.NotNull(GameObject.Find("PauseCanvas(Clone)"));
         float x = car.transform.position.x;
         Engine.Run(3f);
         Assert.Equal(x, car.transform.position.x);
@@ -216,9 +226,20 @@ public class RaceTests : RaceLevel
         Engine.Run(1f);
         Assert.True(car.transform.position.x > x);
         Assert.Equal("00:02", Text("Timer"));
+        Assert.Null(GameObject.Find("PauseCanvas(Clone)"));
         Click("SoundButton");
         Assert.Equal(0f, AudioListener.volume);
         Click("SoundButton");
         Assert.Equal(1f, AudioListener.volume);
+
+        Click("PauseButton");
+        Click("ReplayButton");
+        Engine.Step();
+        WaitFor(() => Object.FindObjectOfType<Countdown>().isCountDownComplete);
+        Click("PauseButton");
+        Click("MenuButton");
+        Engine.Step();
+        Assert.Equal("Home", SceneManager.GetActiveScene().name);
+        Assert.Equal(1f, Time.timeScale);
     }
 }

@@ -65,8 +65,8 @@ public class PauseMenu : MonoBehaviour
             Debug.Log("New_LevelManager.Instance Is Null At :" + gameObject.name);
 
         }
-        topDashboard = LoadPanel("TopDashBoard 1");
-        pausePanelCanvas = LoadPanel("PauseCanvas");
+        topDashboard = Instantiate(LoadPanel("TopDashBoard 1"));
+        pausePanelCanvas = Instantiate(LoadPanel("PauseCanvas"));
     }
 
     private void OnEnable()
@@ -198,6 +198,7 @@ public class PauseMenu : MonoBehaviour
             pausePanelCanvas.SetActive(false);
         }
 
+        Time.timeScale = 1;
         SceneManager.LoadSceneAsync("Home");
     }
 
@@ -212,6 +213,8 @@ public class PauseMenu : MonoBehaviour
         {
             Debug.Log("New_LevelManager.Instance Is Null At :" + gameObject.name);
         }
+
+        Time.timeScale = 1;
     }
 
     public void FuelDeduct()

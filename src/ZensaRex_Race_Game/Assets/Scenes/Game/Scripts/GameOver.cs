@@ -26,6 +26,7 @@ public class GameOver : MonoBehaviour
     public void LoadMenu()
     {
         SceneManager.LoadSceneAsync("Home").completed += OnMenuLoaded;
+        Time.timeScale = 1f;
 
     }
     void OnMenuLoaded(AsyncOperation asyncOperation)
