@@ -79,7 +79,7 @@ public class FrontEndTests : EngineTest
         Assert.Equal("Intro", SceneManager.GetActiveScene().name);
         Engine.Run(3f);
         Assert.Equal("Home", SceneManager.GetActiveScene().name);
-        Assert.True(Shown("TapToPlay") && Shown("Logo") && !Shown("ImportantPanel") && !Shown("Terms"));
+        Assert.True(!Shown("TapToPlay") && !Shown("Logo") && Shown("ImportantPanel") && Shown("Terms"));
 
         Click("StartButton");
         Engine.Run(2.1f);
@@ -88,10 +88,12 @@ public class FrontEndTests : EngineTest
         Assert.False(Shown("FadeCanvas"));
 
         Relaunch();
+        Engine.SceneBuilders["Home"] = Home;
         video = Intro().GetComponent<VideoPlayer>();
-        Engine.Step();
+        Engine.Run(0.03f);
         Assert.Equal("Home", SceneManager.GetActiveScene().name);
         Assert.False(video.isPlaying);
+        Assert.True(Shown("TapToPlay") && Shown("Logo") && !Shown("ImportantPanel") && !Shown("Terms"));
 
         var cut = new GameObject("CutScene");
         cut.AddComponent<VideoPlayer>().clip = new VideoClip("cut", 2);

@@ -166,7 +166,7 @@ public class TimeAttackTests : RaceLevel
     public void TheLeaderboardListsTheSavedTimesFastestFirstClearsUnusedRowsAndShowsThePlayerOutsideTheTopTen()
     {
         var me = LogIn();
-        var t = Event(0, 7200);
+        var t = Event(4, 7200);
         Saved(t, "ann", 12.4f);
         Saved(t, "bob", 10.5f);
         lock (GameServer.Store) t.Best[me.Id] = 30f;

@@ -26,7 +26,7 @@ public class VideoManager : MonoBehaviour
 
     private void Start()
     {
-        if (PlayerPrefs.GetInt("Saved", 0) > 0)
+        if (PlayerPrefs.GetInt("IntroPlayed", 0) > 0)
         {
             rawImage.SetActive(false);
             videoPlayer.gameObject.SetActive(false);
@@ -35,7 +35,7 @@ public class VideoManager : MonoBehaviour
         }
         else
         {
-            PlayerPrefs.SetInt("Saved", 1);
+            PlayerPrefs.SetInt("IntroPlayed", 1);
         }
 
         if (videoPlayer != null)

@@ -79,7 +79,7 @@ public class Leaderboard : MonoBehaviour
     }    
     IEnumerator CO_OpenLeaderBoard()
     {
-        string url = "https://game-api.example/api/private/v0/get-leaderboard-time-attack-level/0";
+        string url = $"https://game-api.example/api/private/v0/get-leaderboard-time-attack-level/{GetTimeAttackLevelData.levelNumber}";
         using (UnityWebRequest request = UnityWebRequest.Get(url))
         {
             request.SetRequestHeader("Authorization", "Bearer " + GameDataManager.instance.GetToken());
