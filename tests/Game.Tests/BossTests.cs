@@ -52,13 +52,20 @@ public class BossTests : RaceLevel
         return ai;
     }
 
+    /// <summary>The player's rocket power-up hits the boss.</summary>
+    static void Rocket(BossAIBase boss)
+    {
+        Car.ShootRocket();
+        Engine.Send(boss.gameObject, "OnCollisionEnter2D", new Collision2D(GameObject.Find("Rocket(Clone)").GetComponent<BoxCollider2D>(), boss.GetComponent<BoxCollider2D>()));
+    }
+
     static void Dies(BossAIBase boss)
     {
-        for (int i = 0; i < 4; i++) boss.RocketDamage(); // the player's rockets
+        for (int i = 0; i < 4; i++) Rocket(boss);
         Engine.Step();
         Assert.Equal(0f, SceneBuilder.Find<Image>("BossBarFill").fillAmount);
         Engine.Run(2.02f);
-        Assert.True(Shown("Explosion") && !Shown("Gun") && !boss.GetComponent<BoxCollider2D>().enabled);
+        Assert.True(Shown("Explosion") && !Shown("Gun") && !Shown("BossBar") && !boss.GetComponent<BoxCollider2D>().enabled);
         Assert.InRange(GameObject.Find("FinishLine").transform.position.x - Car.transform.position.x, 2f, 3f); // the finish comes to the player
     }
 
@@ -81,16 +88,21 @@ public class BossTests : RaceLevel
         float health = car.currentCarHealth;
         Hit("Bullet(Clone)");
         Assert.Equal(health - 5f, car.currentCarHealth);
-        Engine.Run(2f);
+        Engine.Send(car.gameObject, "OnCollisionEnter2D", new Collision2D(boss.GetComponent<BoxCollider2D>(), car.GetComponent<BoxCollider2D>())); // the player crashes
+        for (int i = 0; i < 120; i++)
+        {
+            float x = boss.transform.position.x;
+            Engine.Step();
+            Assert.True(boss.transform.position.x - x > 3f / 60f); // the boss waits, never slower than its least speed
+        }
         Assert.Equal(Lanes[1], boss.transform.position.y, 1); // switched to the player's lane
 
-        boss.RocketDamage();
+        Rocket(boss);
         Engine.Step();
         Assert.Equal(0.7f, SceneBuilder.Find<Image>("BossBarFill").fillAmount, 3);
         Assert.Equal("30%", Text("Progress"));
         Dies(boss);
         Assert.Equal("100%", Text("Progress"));
-        Assert.False(Shown("BossBar"));
     }
 
     [Fact]
@@ -225,6 +237,7 @@ public class BossTests : RaceLevel
         Assert.True(Shown("OldSmoke") && !mover.Movable);
         Engine.Run(6.5f);
         Assert.False(Shown("SupermanRoot"));
+        Assert.True(Shown("GameOverPanel"));
     }
 
     [Fact]

@@ -131,7 +131,7 @@ public partial class DesertBossAI : BossAIBase
                return;
             }
         }
-        if (!countdown.isCountDownComplete||bossState==DesertBossState.Dead) return;
+        if (!countdown.isCountDownComplete) return;
 
         BossBarStatus=bossState!= DesertBossState.Dead;
 
@@ -141,6 +141,7 @@ public partial class DesertBossAI : BossAIBase
             BarSlider.fillAmount = HealthBarFillAmmount;
         }
         BossBarParent.SetActive(BossBarStatus);
+        if (bossState == DesertBossState.Dead) return;
 
         HealthCheaker();
         BossStateManager();
@@ -415,6 +416,7 @@ public partial class DesertBossAI : BossAIBase
 
     private void OnCollisionEnter2D(Collision2D collision)
     {
+        if (collision.gameObject.CompareTag("Rocket")) RocketDamage();
     }
 
     public override void RocketDamage()

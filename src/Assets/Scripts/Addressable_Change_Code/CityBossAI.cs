@@ -124,7 +124,7 @@ public class CityBossAI : BossAIBase
         BossStateManager();
         RayTracingCode();
         CarMovement();
-        Mathf.Clamp(currentHealth, 0, maxHealth);
+        currentHealth = Mathf.Clamp(currentHealth, 0, maxHealth);
     }
     void BossStateManager()
     {
@@ -361,12 +361,12 @@ public class CityBossAI : BossAIBase
         if (distanceFromPlayer > 11)
         {
             currentmoveSpeed -= MovementFactor;
-            Mathf.Clamp(currentmoveSpeed, 3, 18);
+            currentmoveSpeed = Mathf.Clamp(currentmoveSpeed, 3, 18);
         }
         else if (distanceFromPlayer < 10)
         {
             currentmoveSpeed += MovementFactor;
-            Mathf.Clamp(currentmoveSpeed, 3, 18);
+            currentmoveSpeed = Mathf.Clamp(currentmoveSpeed, 3, 18);
         }
 
         else if(distanceFromPlayer > 10 && distanceFromPlayer < 11)
@@ -374,7 +374,7 @@ public class CityBossAI : BossAIBase
             BossBarStatus = true;
             InitBossAttackMode();
             LookAtTarget();
-            Mathf.Clamp(currentmoveSpeed, 3, 18);
+            currentmoveSpeed = Mathf.Clamp(currentmoveSpeed, 3, 18);
             currentmoveSpeed = Mathf.Lerp(currentmoveSpeed, player.CurrentCarSpeed, .5f);
         }
     }
@@ -396,6 +396,7 @@ public class CityBossAI : BossAIBase
     }
     private void OnCollisionEnter2D(Collision2D collision)
     {
+        if (collision.gameObject.CompareTag("Rocket")) RocketDamage();
     }
     #endregion
     //rocket hit:

@@ -147,6 +147,11 @@ public class ShadowScript : MonoBehaviour
         _roadCrack.SetActive(true);
     }
 
+    void GameOver()
+    {
+        Player.GetComponent<PlayerCar>().PlayerDeath();
+    }
+
     private void OnTriggerExit2D(Collider2D collision)
     {
 
