@@ -60,7 +60,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
                 }
                 catch (Exception e)
                 {
-                    Debug.LogException(e);
+                    Debug.LogError(e);
                 }
                 return true;
             }

@@ -17,8 +17,6 @@ namespace Unity.Netcode
 
         [NonSerialized] NetworkManager server;
         [NonSerialized] ulong nextClientId;
-        [NonSerialized] readonly List<NetworkManager> remoteClients = new List<NetworkManager>();
-        [NonSerialized] internal readonly List<NetworkObject> spawned = new List<NetworkObject>();
 
         [field: NonSerialized] public bool IsServer { get; private set; }
         [field: NonSerialized] public bool IsClient { get; private set; }
@@ -28,8 +26,6 @@ namespace Unity.Netcode
         public bool IsListening => IsServer || IsClient;
 
         public event Action<ulong> OnClientConnectedCallback;
-        public event Action<ulong> OnClientDisconnectCallback;
-        public event Action OnServerStarted;
 
         void Awake() => DontDestroyOnLoad(gameObject);
 
@@ -40,7 +36,7 @@ namespace Unity.Netcode
 
         void OnDestroy()
         {
-            Shutdown();
+            Clear();
             if (Singleton == this) Singleton = null;
         }
 
@@ -59,13 +55,12 @@ namespace Unity.Netcode
                 {
                     if (!IsClient || server != null) return;
                     Debug.LogWarning("[Netcode] Failed to connect to server.");
-                    Lost();
+                    Clear();
                 }, this);
                 return true;
             }
             server = host;
             LocalClientId = host.nextClientId++;
-            host.remoteClients.Add(this);
             host.OnClientConnectedCallback?.Invoke(LocalClientId);
             OnClientConnectedCallback?.Invoke(LocalClientId);
             return true;
@@ -91,7 +86,6 @@ namespace Unity.Netcode
             nextClientId = ServerClientId + 1;
             servers.Add(this);
             if (asClient) server = this;
-            OnServerStarted?.Invoke();
             SpawnSceneObjects();
             if (asClient) OnClientConnectedCallback?.Invoke(ServerClientId);
             return true;
@@ -100,33 +94,12 @@ namespace Unity.Netcode
         /// <summary>Spawns the network objects placed in the loaded scenes, as the server does when it starts or loads a scene.</summary>
         internal void SpawnSceneObjects()
         {
-            foreach (var o in FindObjectsOfType<NetworkObject>().Where(o => !o.IsSpawned)) o.SpawnBy(this, ServerClientId, false, true);
-        }
-
-        public void Shutdown()
-        {
-            if (!IsListening) return;
-            foreach (var client in remoteClients.ToList()) client.Lost();
-            foreach (var o in spawned.ToList()) o.Despawn(false);
-            if (server != null && server != this)
-            {
-                server.remoteClients.Remove(this);
-                server.OnClientDisconnectCallback?.Invoke(LocalClientId);
-            }
-            Clear();
-        }
-
-        void Lost()
-        {
-            ulong id = LocalClientId;
-            Clear();
-            OnClientDisconnectCallback?.Invoke(id);
+            foreach (var o in FindObjectsOfType<NetworkObject>().Where(o => !o.IsSpawned)) o.SpawnBy(this, true);
         }
 
         void Clear()
         {
             servers.Remove(this);
-            remoteClients.Clear();
             server = null;
             IsServer = IsClient = false;
             LocalClientId = ServerClientId;

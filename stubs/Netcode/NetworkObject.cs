@@ -10,22 +10,15 @@ namespace Unity.Netcode
     {
         [NonSerialized] internal NetworkManager manager;
 
-        [field: NonSerialized] public ulong OwnerClientId { get; private set; }
-        [field: NonSerialized] public bool IsPlayerObject { get; private set; }
         public bool IsSpawned => manager != null;
 
-        public void Spawn(bool destroyWithScene = false) => SpawnBy(NetworkManager.Singleton, NetworkManager.ServerClientId, false, destroyWithScene);
-        public void SpawnWithOwnership(ulong clientId, bool destroyWithScene = false) => SpawnBy(NetworkManager.Singleton, clientId, false, destroyWithScene);
-        public void SpawnAsPlayerObject(ulong clientId, bool destroyWithScene = false) => SpawnBy(NetworkManager.Singleton, clientId, true, destroyWithScene);
+        public void Spawn(bool destroyWithScene = false) => SpawnBy(NetworkManager.Singleton, destroyWithScene);
 
-        internal void SpawnBy(NetworkManager by, ulong owner, bool player, bool destroyWithScene)
+        internal void SpawnBy(NetworkManager by, bool destroyWithScene)
         {
             if (by == null || !by.IsServer) throw new InvalidOperationException("Only the server can spawn NetworkObjects.");
             if (IsSpawned) throw new InvalidOperationException($"{name} is already spawned.");
             manager = by;
-            OwnerClientId = owner;
-            IsPlayerObject = player;
-            by.spawned.Add(this);
             if (!destroyWithScene) DontDestroyOnLoad(gameObject);
             foreach (var behaviour in Behaviours())
             {
@@ -33,28 +26,6 @@ namespace Unity.Netcode
                 behaviour.BindVariables();
                 behaviour.OnNetworkSpawn();
             }
-        }
-
-        public void Despawn(bool destroy = true)
-        {
-            if (!IsSpawned)
-            {
-                Debug.LogError($"[Netcode] {name} is not spawned.");
-                return;
-            }
-            foreach (var behaviour in Behaviours())
-            {
-                behaviour.OnNetworkDespawn();
-                behaviour.spawnedWith = null;
-            }
-            manager.spawned.Remove(this);
-            manager = null;
-            if (destroy) Destroy(gameObject);
-        }
-
-        void OnDestroy()
-        {
-            if (IsSpawned) Despawn(false);
         }
 
         NetworkBehaviour[] Behaviours() => GetComponentsInChildren<NetworkBehaviour>(true).Where(b => ReferenceEquals(b.spawnedWith, this) || b.NetworkObject == this).ToArray();
@@ -78,12 +49,9 @@ namespace Unity.Netcode
         public bool IsServer => NetworkManager != null && NetworkManager.IsServer;
         public bool IsClient => NetworkManager != null && NetworkManager.IsClient;
         public bool IsHost => NetworkManager != null && NetworkManager.IsHost;
-        public bool IsOwner => NetworkObject is NetworkObject o && o.IsSpawned && o.OwnerClientId == o.manager.LocalClientId;
-        public bool IsLocalPlayer => IsOwner && NetworkObject.IsPlayerObject;
-        public ulong OwnerClientId => NetworkObject is NetworkObject o && o ? o.OwnerClientId : NetworkManager.ServerClientId;
+        public bool IsOwner => NetworkObject is NetworkObject o && o.IsSpawned && o.manager.LocalClientId == NetworkManager.ServerClientId;
 
         public virtual void OnNetworkSpawn() { }
-        public virtual void OnNetworkDespawn() { }
 
         internal void BindVariables()
         {

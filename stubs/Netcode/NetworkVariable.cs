@@ -1,4 +1,4 @@
-// Stand-in for Unity Netcode's NetworkVariable: one shared value that raises OnValueChanged and checks who may write it once spawned.
+// Stand-in for Unity Netcode's NetworkVariable: one shared value that checks who may write it once spawned.
 using System;
 using System.Collections.Generic;
 
@@ -11,12 +11,10 @@ namespace Unity.Netcode
     {
         internal NetworkBehaviour behaviour;
 
-        internal readonly NetworkVariableReadPermission readPerm;
         internal readonly NetworkVariableWritePermission writePerm;
 
-        protected NetworkVariableBase(NetworkVariableReadPermission readPerm, NetworkVariableWritePermission writePerm)
+        protected NetworkVariableBase(NetworkVariableWritePermission writePerm)
         {
-            this.readPerm = readPerm;
             this.writePerm = writePerm;
         }
 
@@ -30,13 +28,10 @@ namespace Unity.Netcode
 
     public class NetworkVariable<T> : NetworkVariableBase
     {
-        public delegate void OnValueChangedDelegate(T previousValue, T newValue);
-
-        public OnValueChangedDelegate OnValueChanged;
         T value;
 
         public NetworkVariable(T value = default, NetworkVariableReadPermission readPerm = NetworkVariableReadPermission.Everyone,
-            NetworkVariableWritePermission writePerm = NetworkVariableWritePermission.Server) : base(readPerm, writePerm)
+            NetworkVariableWritePermission writePerm = NetworkVariableWritePermission.Server) : base(writePerm)
         {
             this.value = value;
         }
@@ -47,10 +42,7 @@ namespace Unity.Netcode
             set
             {
                 if (!CanWrite()) throw new InvalidOperationException($"Client is not allowed to write to this NetworkVariable ({writePerm} writes it).");
-                if (EqualityComparer<T>.Default.Equals(this.value, value)) return;
-                T previous = this.value;
                 this.value = value;
-                OnValueChanged?.Invoke(previous, value);
             }
         }
     }

@@ -38,33 +38,27 @@ namespace Thirdweb.Unity
 
     public class InAppWalletOptions
     {
-        internal readonly string email, phoneNumber;
         internal readonly AuthProvider authProvider;
 
         public InAppWalletOptions(string email = null, string phoneNumber = null, AuthProvider authprovider = AuthProvider.Default)
         {
-            this.email = email;
-            this.phoneNumber = phoneNumber;
             authProvider = authprovider;
         }
     }
 
     public class SmartWalletOptions
     {
-        internal readonly bool sponsorGas;
-        public SmartWalletOptions(bool sponsorGas) { this.sponsorGas = sponsorGas; }
+        public SmartWalletOptions(bool sponsorGas) { }
     }
 
     public class WalletOptions
     {
         internal readonly WalletProvider provider;
-        internal readonly BigInteger chainId;
         internal readonly InAppWalletOptions inAppWalletOptions;
 
         public WalletOptions(WalletProvider provider, BigInteger chainId, InAppWalletOptions inAppWalletOptions = null)
         {
             this.provider = provider;
-            this.chainId = chainId;
             this.inAppWalletOptions = inAppWalletOptions;
         }
     }
@@ -84,17 +78,16 @@ namespace Thirdweb.Unity
 
         public void Initialize() => initialized = true;
 
-        /// <summary>Logs in with the options' email, phone or social provider; the same login gives the same address for the whole process.</summary>
+        /// <summary>Logs in with the options' social provider; the same login gives the same address for the whole process.</summary>
         public Task<IThirdwebWallet> ConnectWallet(WalletOptions walletOptions)
         {
             if (!initialized) return Task.FromException<IThirdwebWallet>(new InvalidOperationException("ThirdwebManager is not initialized."));
             InAppWalletOptions login = walletOptions?.inAppWalletOptions;
-            if (login == null || login.email == null && login.phoneNumber == null && login.authProvider == AuthProvider.Default)
+            if (login == null || login.authProvider == AuthProvider.Default)
             {
-                return Task.FromException<IThirdwebWallet>(new ArgumentException("An in-app wallet needs an email, a phone number or an auth provider."));
+                return Task.FromException<IThirdwebWallet>(new ArgumentException("An in-app wallet needs an auth provider."));
             }
-            string who = login.email ?? login.phoneNumber ?? login.authProvider.ToString();
-            return Task.FromResult<IThirdwebWallet>(new DerivedWallet($"{walletOptions.provider}|{who}"));
+            return Task.FromResult<IThirdwebWallet>(new DerivedWallet($"{walletOptions.provider}|{login.authProvider}"));
         }
 
         /// <summary>The smart account of the personal wallet on the given chain.</summary>

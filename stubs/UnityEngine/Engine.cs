@@ -62,10 +62,9 @@ namespace UnityEngine
             ForEachRunning("Update");
             context.Drain();
             RunTimers();
-            ResumeCoroutines(false);
+            ResumeCoroutines();
             ForEachRunning("LateUpdate");
             SceneManager.LoadPending();
-            ResumeCoroutines(true);
             foreach (var obj in pendingDestroy.ToList()) DestroyNow(obj);
             pendingDestroy.Clear();
             Input.EndFrame();
@@ -145,7 +144,7 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                Debug.LogException(e.InnerException);
+                Debug.LogError(e.InnerException);
                 return;
             }
             if (result is System.Collections.IEnumerator routine && behaviour.gameObject.activeInHierarchy) behaviour.StartCoroutine(routine);
@@ -181,7 +180,7 @@ namespace UnityEngine
                 behaviour.running = false;
                 Call(behaviour, "OnDisable");
             }
-            if (!go.activeInHierarchy) behaviour.StopAllCoroutines();
+            if (!go.activeInHierarchy) coroutines.RemoveAll(c => c.owner == behaviour);
         }
 
         static void RunStarts()
@@ -226,11 +225,11 @@ namespace UnityEngine
             }
         }
 
-        static void ResumeCoroutines(bool endOfFrame)
+        static void ResumeCoroutines()
         {
             foreach (var routine in coroutines.ToList())
             {
-                if (coroutines.Contains(routine) && routine.Ready(endOfFrame)) routine.Advance();
+                if (coroutines.Contains(routine) && routine.Ready()) routine.Advance();
             }
         }
 
@@ -265,7 +264,7 @@ namespace UnityEngine
                     behaviour.running = false;
                     Call(behaviour, "OnDisable");
                 }
-                behaviour.StopAllCoroutines();
+                coroutines.RemoveAll(c => c.owner == behaviour);
                 behaviour.CancelInvoke();
                 if (behaviour.awoken) Call(behaviour, "OnDestroy");
             }
@@ -297,7 +296,7 @@ namespace UnityEngine
                     }
                     catch (Exception e)
                     {
-                        Debug.LogException(e);
+                        Debug.LogError(e);
                     }
                 }
             }

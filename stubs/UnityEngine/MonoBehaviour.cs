@@ -38,8 +38,6 @@ namespace UnityEngine
             Engine.coroutines.RemoveAll(c => c.owner == this && c.method == methodName);
         }
 
-        public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
-
         public void Invoke(string methodName, float time)
         {
             Engine.Delay(time, () => Engine.Call(this, methodName), this, methodName);
@@ -79,16 +77,15 @@ namespace UnityEngine
 
         internal bool Runs(IEnumerator routine) => stack.Any(e => e.GetType() == routine.GetType());
 
-        internal bool Ready(bool endOfFrame)
+        internal bool Ready()
         {
-            if (advancedFrame == Time.frameCount && !(waitingOn is WaitForEndOfFrame)) return false;
+            if (advancedFrame == Time.frameCount) return false;
             switch (waitingOn)
             {
-                case WaitForEndOfFrame _: return endOfFrame;
-                case WaitForSeconds _: return !endOfFrame && Time.time >= resumeAt;
-                case Coroutine other: return !endOfFrame && (other.done || !Engine.coroutines.Contains(other));
-                case AsyncOperation operation: return !endOfFrame && operation.isDone;
-                default: return !endOfFrame;
+                case WaitForSeconds _: return Time.time >= resumeAt;
+                case Coroutine other: return other.done || !Engine.coroutines.Contains(other);
+                case AsyncOperation operation: return operation.isDone;
+                default: return true;
             }
         }
 
@@ -106,7 +103,7 @@ namespace UnityEngine
                 }
                 catch (Exception e)
                 {
-                    Debug.LogException(e);
+                    Debug.LogError(e);
                     Finish();
                     return;
                 }
@@ -142,10 +139,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -166,13 +159,6 @@ namespace UnityEngine
         readonly Func<bool> predicate;
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
     }
 
     public class AsyncOperation : YieldInstruction

@@ -56,15 +56,33 @@ public class CampaignTests : EngineTest
         scene.Wake();
     }
 
-    /// <summary>What the finish line hands on: the player's car, the race clock and the position board, then DataCollector.</summary>
+    /// <summary>What the finish line hands on: the player's car, the race clock and the position board (the Hud ranks three AI cars, position - 1 of them ahead), then DataCollector.</summary>
     static void Finish(int position, float seconds, int powerUps)
     {
         var scene = new SceneBuilder();
         var car = scene.Object("Finish");
-        SceneBuilder.Add<PlayerCar>(car, new { sparkFX = scene.Prefab("Spark"), powerupCounter = powerUps }).enabled = false;
+        var spark = scene.Prefab("Spark");
+        car.transform.position = new Vector3(25f, 0f);
+        SceneBuilder.Add<PlayerCar>(car, new { sparkFX = spark, powerupCounter = powerUps }).enabled = false;
         SceneBuilder.Add<Countdown>(car, new { passedTime = seconds }).enabled = false;
-        SceneBuilder.Add<Hud>(car, new { pos = position }).enabled = false;
+        scene.Object("StartLine").tag = "StartLine";
+        var line = scene.Object("FinishLine");
+        line.transform.position = new Vector3(100f, 0f);
+        SceneBuilder.Add<FinishLine>(line).enabled = false;
+        var ai = Enumerable.Range(1, 3).Select(i =>
+        {
+            var go = scene.Object("Ai" + i);
+            go.transform.position = new Vector3(i < position ? 50f : 0f, 0f);
+            return SceneBuilder.Add<AICar>(go, new { sparkFX = spark });
+        }).ToArray();
+        foreach (var a in ai) a.enabled = false;
+        SceneBuilder.Add<Hud>(car, new
+        {
+            a_Ai = ai, t_Speed = FirstScreen.Text(scene, car, "Speed"), t_Progresss = FirstScreen.Text(scene, car, "Progress"), t_pos = FirstScreen.Text(scene, car, "Position"),
+            i_LeftSpeed = SceneBuilder.Add<Image>(scene.Object("LeftGauge", car)), i_RightSpeed = SceneBuilder.Add<Image>(scene.Object("RightGauge", car)),
+        });
         scene.Wake();
+        Engine.Step();
         Levels.DataCollector();
     }
 

@@ -76,9 +76,9 @@ public class CarTests : EngineTest
         LogIn();
         WaitFor(() => spawn.CarDataLoaded);
 
-        var viper = spawn.Car((CarName)3, CarLevel.Level3);
+        var viper = spawn.Car((CarName)3, (CarLevel)2);
         Assert.Equal((20f, 62f, 3f, 600f), (viper.topSpeed, viper.maxHealth, viper.accleration, viper.PriceToUpgrade));
-        Assert.Equal(27f, spawn.Car((CarName)5, CarLevel.Level6).topSpeed);
+        Assert.Equal(27f, spawn.Car((CarName)5, (CarLevel)5).topSpeed);
         Assert.Equal("ViperAI", spawn.GetAddrasableAi((CarName)3).RuntimeKey);
     }
 

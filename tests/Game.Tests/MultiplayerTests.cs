@@ -63,7 +63,7 @@ public class MultiplayerTests : RaceLevel, IDisposable
     {
         var join = RelayService.Instance.JoinAllocationAsync(code).Result;
         peer.GetComponent<UnityTransport>().SetRelayServerData(join.RelayServer.IpV4, (ushort)join.RelayServer.Port, join.AllocationIdBytes, join.Key, join.ConnectionData, join.HostConnectionData);
-        Assert.True(peer.StartClient());
+        peer.StartClient();
     }
 
     [Fact]

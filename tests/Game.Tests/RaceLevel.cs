@@ -165,7 +165,7 @@ public abstract class RaceLevel : EngineTest
         foreach (var (name, number) in new[] { ("Ai1", 0), ("Ai2", 2), ("Ai3", 3) })
         {
             var spawner = Make("Spawner" + name, x: 2f, y: Lanes[number]);
-            Add<AISpawner>(spawner, new { spawnPoint = spawner.transform, AiName = name, Aicarlevel = CarLevel.Level2, laneSpawnNumber = number, LaneswitchProbabilty = 100f });
+            Add<AISpawner>(spawner, new { spawnPoint = spawner.transform, AiName = name, Aicarlevel = (CarLevel)1, laneSpawnNumber = number, LaneswitchProbabilty = 100f });
         }
         var box = Make("PickupBox", tag: "PowerUp", x: 30f, y: Lanes[1]);
         Add<BoxCollider2D>(box).isTrigger = true;

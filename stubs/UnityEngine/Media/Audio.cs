@@ -21,7 +21,6 @@ namespace UnityEngine
         float level = 1f;
         [NonSerialized] bool playing;
         [NonSerialized] float endsAt, oneShotsEndAt;
-        [NonSerialized] readonly List<AudioClip> shots = new List<AudioClip>();
 
         public AudioClip clip
         {
@@ -38,9 +37,6 @@ namespace UnityEngine
 
         /// <summary>True from Play until the clip's length has passed at this pitch (always while looping), or while a one-shot sounds; false once stopped or disabled.</summary>
         public bool isPlaying => isActiveAndEnabled && ((playing && (loop || Time.unscaledTime < endsAt)) || Time.unscaledTime < oneShotsEndAt);
-
-        /// <summary>Every clip given to PlayOneShot, in order (for the host to see what was heard).</summary>
-        public IReadOnlyList<AudioClip> oneShots => shots;
 
         float Duration(AudioClip c) => c.length / Mathf.Max(Mathf.Abs(pitch), 1e-6f);
 
@@ -61,7 +57,6 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
             if (clip == null || !Playable()) return;
-            shots.Add(clip);
             oneShotsEndAt = Mathf.Max(oneShotsEndAt, Time.unscaledTime + Duration(clip));
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Input: the host sets the keys, clicks and touches that the next frame sees; Engine.Step clears the one-frame states at its end (Input.EndFrame).
+// Stand-in for UnityEngine's Input: the host sets the keys and clicks that the next frame sees (there are no touches); Engine.Step clears the one-frame states at its end (Input.EndFrame).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -46,9 +46,6 @@ namespace UnityEngine
 
         /// <summary>The mouse button is pressed in the next frame (0 left, 1 right, 2 middle).</summary>
         public static void PressMouseButton(int button) => buttonsDown.Add(button);
-
-        /// <summary>A touch in the given phase at the screen position, seen during the next frame.</summary>
-        public static void AddTouch(TouchPhase phase, Vector2 position) => touches.Add(new Touch { phase = phase, position = position });
 
         /// <summary>Ends the frame's one-frame states (key and button downs and ups, touches); Engine.Step calls it last.</summary>
         internal static void EndFrame()

@@ -26,8 +26,6 @@ namespace UnityEngine.SceneManagement
         static Scene active;
         static readonly List<(Scene scene, AsyncOperation operation)> pending = new List<(Scene, AsyncOperation)>();
 
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
         /// <summary>The scenes in build order, from the game's BuildSettings.txt (one scene name a line) beside the program.</summary>
         static List<string> BuildScenes
         {
@@ -78,7 +76,6 @@ namespace UnityEngine.SceneManagement
                 if (Engine.SceneBuilders.TryGetValue(scene.name, out var build)) build();
                 pending.RemoveAt(0);
                 Debug.Log($"Scene loaded: {scene.name}");
-                sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
                 operation.onCompleted?.Invoke(operation);
             }
         }
@@ -87,7 +84,6 @@ namespace UnityEngine.SceneManagement
         {
             pending.Clear();
             active = default;
-            sceneLoaded = null;
         }
     }
 }

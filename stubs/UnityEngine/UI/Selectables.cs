@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI's Selectable, Button and Slider: state and events as Unity keeps them; the host clicks through OnPointerClick or onClick.
+// Stand-in for UnityEngine.UI's Selectable, Button and Slider: state and events as Unity keeps them; the host clicks through onClick.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -46,12 +46,6 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEvent { }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-        /// <summary>The event system's click: raises onClick if the button is active and interactable.</summary>
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (isActiveAndEnabled && interactable) onClick.Invoke();
-        }
     }
 
     public class Slider : Selectable
@@ -61,8 +55,6 @@ namespace UnityEngine.UI
 
         float min, max = 1f, current;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float minValue { get => min; set { min = value; Set(current); } }
-        public float maxValue { get => max; set { max = value; Set(current); } }
         public float value { get => current; set => Set(value); }
 
         void Set(float input)

@@ -11,7 +11,7 @@ public class Enumerations : MonoBehaviour
 public enum CarClass { F, C, B, A, S }
 
 // Indexes carstatsHolder.level (six levels, as CarList's Level1..Level6).
-public enum CarLevel { Level1, Level2, Level3, Level4, Level5, Level6 }
+public enum CarLevel { }
 
 public enum CarName { }
 
