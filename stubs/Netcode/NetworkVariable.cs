@@ -1,6 +1,5 @@
 // Stand-in for Unity Netcode's NetworkVariable: one shared value that checks who may write it once spawned.
 using System;
-using System.Collections.Generic;
 
 namespace Unity.Netcode
 {

@@ -73,9 +73,10 @@ public class CampaignTests : EngineTest
         {
             var go = scene.Object("Ai" + i);
             go.transform.position = new Vector3(i < position ? 50f : 0f, 0f);
-            return SceneBuilder.Add<AICar>(go, new { sparkFX = spark });
+            var aiCar = SceneBuilder.Add<AICar>(go, new { sparkFX = spark });
+            aiCar.enabled = false;
+            return aiCar;
         }).ToArray();
-        foreach (var a in ai) a.enabled = false;
         SceneBuilder.Add<Hud>(car, new
         {
             a_Ai = ai, t_Speed = FirstScreen.Text(scene, car, "Speed"), t_Progresss = FirstScreen.Text(scene, car, "Progress"), t_pos = FirstScreen.Text(scene, car, "Position"),
