@@ -148,7 +148,7 @@ public class CarTests : EngineTest
     [Fact]
     public void GarageShowsTheOwnedCarAndAnUpgradeRaisesItsLevel()
     {
-        var player = Owner(("car-rookie", 0), ("car-viper", 0));
+        var player = Owner(("car-rookie", 0), ("car-scout", 0), ("car-viper", 0));
         var scene = new SceneBuilder();
         var canvas = scene.Object("Garage");
         var garage = Ui<OuterGarageCanvas>(scene, canvas);
@@ -163,6 +163,10 @@ public class CarTests : EngineTest
         Assert.Equal("Car Upgraded Successfully!!!!", Message());
         Assert.Equal(("200", "108", 1), (Text("t_UpGradeCost"), Text("t_Speed"), Stars.Count(s => s.activeSelf)));
         Assert.Equal((1, 400f), (player.Cars[0].level, player.Coins));
+        garage.NextOption();
+        Click("UpgradeButton");
+        Assert.Equal("Car Upgraded Successfully!!!!", Message());
+        Assert.Equal(("Scout", "200", 300f), (Text("G_CarName"), Text("t_UpGradeCost"), player.Coins));
 
         Click("ClassB");
         Click("UpgradeButton");
@@ -170,7 +174,14 @@ public class CarTests : EngineTest
         Assert.Equal(("Viper", "600", 1), (Text("G_CarName"), Text("t_UpGradeCost"), Stars.Count(s => s.activeSelf)));
         Click("UpgradeButton");
         Assert.Equal("You don't have enough coins.", Message());
-        Assert.Equal(("Viper", 1, 1, 100f), (Text("G_CarName"), player.Cars[0].level, player.Cars[1].level, player.Coins));
+        Assert.Equal(("Viper", 1, 1, 1, 0f), (Text("G_CarName"), player.Cars[0].level, player.Cars[1].level, player.Cars[2].level, player.Coins));
+
+        Click("ClassF");
+        garage.NextOption();
+        Click("UpgradeButton");
+        Assert.Equal(("You don't have enough coins.", "Scout"), (Message(), Text("G_CarName")));
+        Click("ClassB");
+        Assert.Equal("Viper", Text("G_CarName"));
     }
 
     [Fact]

@@ -187,7 +187,7 @@ public class OuterGarageCanvas : MonoBehaviour
     public void OnClassBtnPressed(int i)
     {
         
-        if (initial == true)
+        if (initial == true || i != SelectedClassOption)
         {
             selectedCarNum = 0;  // Reset the selected index for car categories
         }
