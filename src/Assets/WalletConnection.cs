@@ -121,13 +121,13 @@ public class WalletConnection : MonoBehaviour
                 }
                 else
                 {
-                    UnityEngine.Debug.LogError("Failed to send wallet address: " + completedRequest.error);
                     LoadingCanvas.Instance.DisableAllLoadingScreens();
+                    throw new Exception("Failed to send wallet address: " + completedRequest.error);
                 }
             }
             else
             {
-                UnityEngine.Debug.LogError("Request failed: " + completedRequest.error);
+                throw new Exception("Request failed: " + completedRequest.error);
             }
         }
         finally

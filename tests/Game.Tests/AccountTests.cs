@@ -82,7 +82,7 @@ public class AccountTests : EngineTest
         Assert.Equal("newbie", GameDataManager.instance.DataHolder.data.username);
         Assert.Equal("Finish in position 3 or better", New_LevelManager.Instance.LevelHolder.City[0].objective[0].objectiveString);
         Assert.Same(player, GameServer.Store.ByToken(PlayerPrefs.GetString("Token")));
-        Assert.False(Shown("LoginCanvas") || Shown("GearLoading"));
+        Assert.False(Shown("LoginCanvas") || Shown("GearLoading") || PlayerPrefs.HasKey("Pass"));
     }
 
     [Fact]
@@ -107,6 +107,13 @@ public class AccountTests : EngineTest
             LogInWith(email, password);
             Assert.Equal("Please check your email and password.", Text("LoginStatus"));
         }
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:1");
+        Type("SignUpPassword", "Abcdef1!");
+        Type("SignUpConfirmPassword", "Abcdef1!");
+        Click("SignUpButton");
+        WaitFor(() => Text("SignUpStatus") == "Registration failed: Cannot connect to destination host");
+        LogInWith("new@example.com", "Abcdef1!");
+        WaitFor(() => Text("LoginStatus") == "Login failed: Cannot connect to destination host");
         Assert.False(Shown("GearLoading"));
     }
 
@@ -155,6 +162,7 @@ public class AccountTests : EngineTest
     [Fact]
     public void TheOtherTwoFormsSignUpAndLogIn()
     {
+        Racer();
         var link = FirstScreen.LoadLink();
         var scene = new SceneBuilder();
         var form = scene.Object("Forms");
@@ -164,7 +172,7 @@ public class AccountTests : EngineTest
         var email = SceneBuilder.Add<EmailSignUp>(form, new
         {
             statusText = status, emailField = F("Email"), usernameField = F("Name"), passwordField = F("Password"), confirmPasswordField = F("Confirm"),
-            loginPasswordField = F("LoginPassword"), resetPassEmailField = F("ResetEmail"), newPassField = F("NewPassword"),
+            loginField = F("Login"), loginPasswordField = F("LoginPassword"), resetPassEmailField = F("ResetEmail"), newPassField = F("NewPassword"), confirmNewPassField = F("ConfirmNewPassword"),
             registerotpFields = Boxes("Otp"), resetPassOtpFields = Boxes("ResetOtp"),
             registrationURL = link.Link_SignUp(), verifyOTPURL = link.Link_VerifyOtp(), loginURL = link.Link_Login(),
             forgotPasswordURL = link.Link_ForgetPassword(), verifyresePassOTPURL = link.Link_VerifyResetPassword(), resetPasswordURL = link.Link_ResetPassword(),
@@ -189,13 +197,19 @@ public class AccountTests : EngineTest
         Do(email.RegisterUser, "Registration Successful");
         TypeCode("Otp", Code());
         Do(email.VerifyOTP, "User Verified Successfully");
-        Type("LoginPassword", "Abcdef1!");
+        Type("Login", "racer@example.com");
+        Type("LoginPassword", "Secret#123");
         Do(email.Login, "{\"status\":200");
+        Assert.Contains("\"email\":\"racer@example.com\"", status.text);
         Type("ResetEmail", "form@example.com");
         Do(email.SendVerificationCode, "Check your email");
         TypeCode("ResetOtp", Code());
         Do(email.VerifyResetPasswordOTP, "Password Reset Successfully");
         Type("NewPassword", "Ghijkl2@");
+        Type("ConfirmNewPassword", "Ghijkl2#");
+        Do(email.ResetPass, "Password and confirm password do not match.");
+        Assert.True(GameServer.Store.ByEmail("form@example.com").CheckPassword("Abcdef1!"));
+        Type("ConfirmNewPassword", "Ghijkl2@");
         Do(email.ResetPass, "Password Reset Successfully");
         Assert.True(GameServer.Store.ByEmail("form@example.com").CheckPassword("Ghijkl2@"));
 

@@ -66,6 +66,17 @@ public class WalletTests : EngineTest
         Assert.False(Canvas("GearLoading").activeSelf);
         Assert.Empty(GameServer.Store.Players);
         Assert.Equal(0, PlayerPrefs.GetInt("Loaded"));
+
+        // The wallet connects but the server can't be reached: the same error, no tutorial, the canvas stays.
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:1");
+        SceneBuilder.Find<TMPro.TMP_Text>("WalletStatus").text = "";
+        Engine.Step();
+        Click("GoogleButton");
+        WaitFor(() => Text("WalletStatus") != "");
+        Assert.Equal("Google Login failed. Please try again.", Text("WalletStatus"));
+        Engine.Run(1.1f);
+        Assert.True(Canvas("WalletCanvas").activeSelf && !Canvas("TutorialPanel").activeSelf && !Canvas("GearLoading").activeSelf);
+        Assert.Equal(0, PlayerPrefs.GetInt("Loaded"));
     }
 
     [Fact]

@@ -35,7 +35,7 @@ public class AuthManager : MonoBehaviour
         form.AddField("registerWith", registerWith);
         form.AddField("game", game);
 
-        var www = UnityWebRequest.Post(url, form);
+        using var www = UnityWebRequest.Post(url, form);
 
         yield return www.SendWebRequest();
 
@@ -68,7 +68,7 @@ public class AuthManager : MonoBehaviour
         form.AddField("loginWith", loginWith);
         form.AddField("game", game);
 
-        var www = UnityWebRequest.Post(url, form);
+        using var www = UnityWebRequest.Post(url, form);
 
         yield return www.SendWebRequest();
 

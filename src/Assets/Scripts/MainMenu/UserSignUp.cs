@@ -92,8 +92,15 @@ public class UserSignUp : MonoBehaviour
             }
             else
             {
-                response = JsonUtility.FromJson<ServerResponse>(www.downloadHandler.text);
-                statusText.text = response.message;
+                try
+                {
+                    response = JsonUtility.FromJson<ServerResponse>(www.downloadHandler.text);
+                }
+                catch (ArgumentException)
+                {
+                    response = null;
+                }
+                statusText.text = response?.message ?? "Registration failed: " + www.error;
                 verifyOTPCanvas.SetActive(false);
                 Debug.LogError("Registration failed: " + www.downloadHandler.text);
             }

@@ -126,7 +126,7 @@ public class EmailSignUp : MonoBehaviour
     IEnumerator SendLoginRequest()
     {
         string password = loginPasswordField.text;
-        string useremail = PlayerPrefs.GetString("storedEmail");
+        string useremail = loginField.text;
 
         WWWForm form = new WWWForm();
         form.AddField("email", useremail);
@@ -232,6 +232,11 @@ public class EmailSignUp : MonoBehaviour
     {
         string newPassword = newPassField.text;
         string email = resetPassEmailField.text;
+        if (newPassword != confirmNewPassField.text)
+        {
+            statusText.text = "Password and confirm password do not match.";
+            yield break;
+        }
 
         WWWForm form = new WWWForm();
         form.AddField("email", email);

@@ -113,7 +113,6 @@ public partial class UserLogin : MonoBehaviour
 
                     PlayerPrefs.SetString("Email",useremail);
                     PlayerPrefs.SetInt("Loaded", 1);
-                    PlayerPrefs.SetString("Pass",password);
                     PlayerPrefs.SetString("UserName",playerData.data.username);
                     PlayerPrefs.SetString("Token", playerData.access_token);
                     PlayerPrefs.SetString("UserId", playerData.data._id);
@@ -136,8 +135,15 @@ public partial class UserLogin : MonoBehaviour
             }
             else
             {
-                response = JsonUtility.FromJson<ServerResponse>(request.downloadHandler.text);
-                statusText.text = response.message;
+                try
+                {
+                    response = JsonUtility.FromJson<ServerResponse>(request.downloadHandler.text);
+                }
+                catch (ArgumentException)
+                {
+                    response = null;
+                }
+                statusText.text = response?.message ?? "Login failed: " + request.error;
                 Debug.LogError("Login failed: " + request.downloadHandler.text);
                 LoadingCanvas.Instance.DisableAllLoadingScreens();
             }
