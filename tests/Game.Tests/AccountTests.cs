@@ -223,17 +223,22 @@ public class AccountTests : EngineTest
         GameDataManager.instance.UpdateProfile();
         Assert.Equal(player.ProgressId, PlayerPrefs.GetString("UserProgressId"));
 
-        var menu = new SceneBuilder();
-        var canvas = menu.Object("ProfileCanvas");
-        TMP_Text T(string name) => FirstScreen.Text(menu, canvas, name);
-        var profile = SceneBuilder.Add<PlayerProfile>(canvas, new
+        PlayerProfile Menu()
         {
-            Profile = menu.Object("Profile", canvas), Inbox = menu.Object("Inbox", canvas), usernameText = T("ProfileName"), userIDText = T("ProfileId"),
-            lowerXPText = T("Xp0"), upperXPText = T("Xp1"), XPBar = SceneBuilder.Add<Image>(menu.Object("XPBar", canvas)),
-        });
-        FirstScreen.Button(menu, canvas, "LogoutButton", profile.Logout);
-        menu.Wake();
-        Engine.Step();
+            var menu = new SceneBuilder();
+            var canvas = menu.Object("ProfileCanvas");
+            TMP_Text T(string name) => FirstScreen.Text(menu, canvas, name);
+            var profile = SceneBuilder.Add<PlayerProfile>(canvas, new
+            {
+                Profile = menu.Object("Profile", canvas), Inbox = menu.Object("Inbox", canvas), usernameText = T("ProfileName"), userIDText = T("ProfileId"),
+                lowerXPText = T("Xp0"), upperXPText = T("Xp1"), XPBar = SceneBuilder.Add<Image>(menu.Object("XPBar", canvas)),
+            });
+            FirstScreen.Button(menu, canvas, "LogoutButton", profile.Logout);
+            menu.Wake();
+            Engine.Step();
+            return profile;
+        }
+        Menu();
         Click("LogoutButton");
         Engine.Step();
         Engine.Step();
@@ -243,6 +248,7 @@ public class AccountTests : EngineTest
 
         LogInWith("racer@example.com", "Secret#123");
         WaitFor(() => PlayerPrefs.GetInt("Loaded") == 1);
+        Assert.Same(Menu(), PlayerProfile.instance);
         Engine.Reset();
         intro();
         WaitFor(() => Shown("MainMenu"));

@@ -52,7 +52,8 @@ public class FrontEndTests : EngineTest
         var start = scene.Object("StartCanvas");
         SceneBuilder.Add<StartScreen>(start, new { startButton = SceneBuilder.Add<Button>(scene.Object("StartButton", start)) });
         SceneBuilder.Add<SomethingImportantPanel>(scene.Object("ImportantPanel"), new { tapToPlay = scene.Object("TapToPlay", null, false), raceCadeLogo = scene.Object("Logo", null, false) });
-        SceneBuilder.Add<TermsAndConditionCanvas>(scene.Object("TermsCanvas"), new { Mainobj = scene.Object("Terms") });
+        var terms = scene.Object("Terms");
+        FirstScreen.Button(scene, terms, "AcceptTermsButton", SceneBuilder.Add<TermsAndConditionCanvas>(scene.Object("TermsCanvas"), new { Mainobj = terms }).AcceptButton);
         scene.Wake();
     }
 
@@ -86,6 +87,7 @@ public class FrontEndTests : EngineTest
         Assert.True(Shown("GarageCanvas") && Shown("FadeCanvas"));
         Engine.Run(2f);
         Assert.False(Shown("FadeCanvas"));
+        Click("AcceptTermsButton");
 
         Relaunch();
         Engine.SceneBuilders["Home"] = Home;
@@ -211,6 +213,14 @@ public class FrontEndTests : EngineTest
         Track();
         Engine.Step();
         Assert.False(Shown("DialogueBox") || Shown("Trigger"));
+
+        var again = new SceneBuilder();
+        var shown = again.Object("TutorialContent");
+        page = FirstScreen.Text(again, shown, "PageText");
+        SceneBuilder.Add<TutorialManager>(shown, new { dialogueText = page, dialogues = new[] { "Welcome" }, nextButton = SceneBuilder.Add<Button>(again.Object("NextButton", shown)) });
+        again.Wake();
+        Engine.Step();
+        Assert.NotEqual("Welcome", page.text);
     }
 
     [Fact]

@@ -184,7 +184,8 @@ public class ProfileTests : EngineTest
     public void PrizeTableIsFilledAndClaimingThePlayersPrizeFlipsTheNotice()
     {
         var player = LogIn();
-        lock (GameServer.Store) player.Awards.Add(new Award { Prize = GameServer.Store.Prizes[3] });
+        var award = new Award { Prize = GameServer.Store.Prizes[3] };
+        lock (GameServer.Store) player.Awards.Add(award);
         var scene = new SceneBuilder();
         var table = scene.Object("PrizeTable");
         TMP_Text[] Column(string name) => Enumerable.Range(1, 12).Select(i => (TMP_Text)Label(scene, table, name + i)).ToArray();
@@ -211,6 +212,13 @@ public class ProfileTests : EngineTest
         Assert.Equal("Epic prize: 1000 coins and 20 gems", Text("NoticeText"));
         Assert.Equal(new[] { "2000", "1000", "500", "250", "250", "100" }, new[] { 1, 2, 3, 4, 10, 11 }.Select(i => Text("PrizeCoins" + i)));
         Assert.Equal(new[] { "50", "5", "0" }, new[] { 1, 10, 12 }.Select(i => Text("PrizeGems" + i)));
+
+        // The server refuses (the prize was claimed elsewhere): nothing is shown as granted.
+        lock (GameServer.Store) award.Claimed = true;
+        Click("ClaimButton");
+        WaitFor(() => !panel.activeSelf);
+        Assert.Null(GameObject.Find("Notification"));
+        lock (GameServer.Store) award.Claimed = false;
 
         Click("ClaimButton");
         Assert.Equal(("Coins: 1000", "Gems: 20"), (Text("RewardCoins"), Text("RewardGems")));

@@ -180,13 +180,12 @@ public class TimeAttackTests : RaceLevel
         Assert.Equal(GetTimeAttackLevelData.formattedExpiryTime, Text("TimeLeft"));
         Assert.StartsWith("1H: 59M", Text("TimeLeft"));
         Assert.True(SceneBuilder.Find<Button>("NextButton").interactable);
-        Assert.NotNull(GameObject.Find("Legendary"));
-        Assert.NotNull(GameObject.Find("Glow0"));
+        Assert.True(GameObject.Find("Legendary") == null && GameObject.Find("Rare") != null && GameObject.Find("Glow2") != null);
 
         for (int i = 0; i < 8; i++) Saved(t, "p" + i, 13 + i);
         Load("Leaderboard", Board);
         WaitFor(() => Text("MyRank") == "11");
         Assert.Equal(("p7", "20.0 sec", "racer 30.0 sec"), (Text("Name9"), Text("Time9"), Text("MyName") + " " + Text("MyTime")));
-        Assert.True(SceneBuilder.Find<Image>("CommonBox").enabled);
+        Assert.True(SceneBuilder.Find<Image>("CommonBox").enabled && GameObject.Find("Common") != null && GameObject.Find("Legendary") == null);
     }
 }

@@ -197,7 +197,7 @@ public class CarfetchScript : MonoBehaviour
             else
             {
                 Debug.LogError("Error in Save Car Coroutine: " + responsetext);
-                MessageManager.Instance.ShowMessage("You have already claimed free car");
+                MessageManager.Instance.ShowMessage(www.responseCode == 409 ? "You have already claimed free car" : "Failed to claim free car");
                 gameObject.SetActive(false);
             }
             LoadingCanvas.Instance.DisableAllLoadingScreens();

@@ -93,7 +93,11 @@ public class Leaderboard : MonoBehaviour
                     if (result.success)
                     {
                         DisplayLeaderboard(result);
-                        ShowReward("legendary");
+                        PlayerLeaderboardData me = result.data.FirstOrDefault(player => player.username == currentUsername);
+                        if (me != null)
+                        {
+                            ShowReward(me.rank == 1 ? "legendary" : me.rank == 2 ? "epic" : me.rank == 3 ? "rare" : me.rank <= 10 ? "uncommon" : "common");
+                        }
                         Debug.Log(request.downloadHandler.text);
                     }
                     else
@@ -105,6 +109,10 @@ public class Leaderboard : MonoBehaviour
                 {
                     Debug.LogError(request.error);
                 }
+            }
+            else
+            {
+                Debug.LogError(request.error);
             }
         }
     }

@@ -23,8 +23,8 @@ public class WebReqHandler<T1, T2>
         {
             ReturnMessege = webRequest.downloadHandler.text;
             Debug.Log(ReturnMessege);
-            Output = JsonUtility.FromJson<T2>(ReturnMessege);
             condition = true;
+            Output = JsonUtility.FromJson<T2>(ReturnMessege);
         }
         else
         {
@@ -45,8 +45,8 @@ public class WebReqHandler<T1, T2>
         if (webRequest.result == UnityWebRequest.Result.Success)
         {
             ReturnMessege = webRequest.downloadHandler.text;
-            Output = JsonUtility.FromJson<T2>(ReturnMessege);
             condition = true;
+            Output = JsonUtility.FromJson<T2>(ReturnMessege);
         }
         else
         {

@@ -7,21 +7,19 @@ public class AsyncHelper
     public async Task<(T, int)> PostReq<T>(string url, T exitClass, WWWForm form)
     {
         Debug.Log("111111111111111111111111111111111111111111111111111111");
-        var task = Task.Run(() => PostTask(url, exitClass, form)); //this will make the request to the server in a Different Thread asynchronously
-        var result = await task; //this will wait for the request to be completed
+        var result = await PostTask(url, exitClass, form); //this will make the request to the server asynchronously and wait for it to be completed
         Debug.Log("222222222222222222222222222222222222222222222222222222");
         return (result.Item2, result.Item1); //this will return the converted JSON object and the status code.
     }
-    public (T, int) GetReq<T>(string url, T exitClass)
+    public async Task<(T, int)> GetReq<T>(string url, T exitClass)
     {
 
-        var task = Task.Run(() => GetTask(url, exitClass)); //this will make the request to the server in a Different Thread asynchronously
-        var result = task.Result; //this will wait for the request to be completed
+        var result = await GetTask(url, exitClass); //this will make the request to the server asynchronously and wait for it to be completed
         return (result.Item2, result.Item1); //this will return the converted JSON object and the status code.
     }
     async Task<(int, T, string)> GetTask<T>(string url, T exitClass)
     {
-        UnityWebRequest webRequest = UnityWebRequest.Get(url); //this will create a get request to the url
+        using UnityWebRequest webRequest = UnityWebRequest.Get(url); //this will create a get request to the url
         var Operation = webRequest.SendWebRequest(); //this will send the request to the server
         while (!Operation.isDone)
         {
@@ -44,7 +42,7 @@ public class AsyncHelper
     async Task<(int, T, string)> PostTask<T>(string url, T exitClass, WWWForm form)
     {
         Debug.Log("33333333333333333333333333333333333333333333333333333");
-        UnityWebRequest webRequest = UnityWebRequest.Post(url, form); //this will create a post request to the url
+        using UnityWebRequest webRequest = UnityWebRequest.Post(url, form); //this will create a post request to the url
         var Operation = webRequest.SendWebRequest(); //this will send the request to the server
         Debug.Log("444444444444444444444444444444444444444444444444444444");
         while (!Operation.isDone)

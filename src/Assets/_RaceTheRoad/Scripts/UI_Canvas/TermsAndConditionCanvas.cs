@@ -9,11 +9,11 @@ public class TermsAndConditionCanvas : MonoBehaviour {
         if (PlayerPrefs.GetInt("Saved") > 0) Mainobj.SetActive(false);
         else {
             Mainobj.SetActive(true);
-            PlayerPrefs.SetInt("Saved", 1);
         }
     }
 
     public void AcceptButton() {
         Debug.Log("Terms Accepted.......");
+        PlayerPrefs.SetInt("Saved", 1);
     }
 }

@@ -138,7 +138,7 @@ public class PlayerProfile : MonoBehaviour
         if (SaveButton != null) { SaveButton.interactable = false; }
         if (ExitButton != null) { ExitButton.interactable = false; }
 
-        var webRequest = UnityWebRequest.Post(
+        using var webRequest = UnityWebRequest.Post(
             gameDataManager.Link.Link_SaveProfileImage() + gameDataManager.DataHolder.data._id,
             form1
         );
@@ -172,6 +172,10 @@ public class PlayerProfile : MonoBehaviour
         }
         else
         {
+            Debug.LogError("Failed to update username: " + webRequest.error);
+            MessageManager.Instance.ShowMessage("Username could not be updated.");
+            DisplayPlayerDetails();
+
             if (SaveButton != null) { SaveButton.interactable = true; }
             if (ExitButton != null) { ExitButton.interactable = true; }
 
@@ -192,7 +196,7 @@ public class PlayerProfile : MonoBehaviour
         PlayerPrefs.Save(); // Ensure changes are saved
 
         // Destroy the profile instance
-        gameObject.SetActive(false);
+        Destroy(gameObject);
 
         // Load the Login Scene
         UnityEngine.SceneManagement.SceneManager.LoadScene(0);

@@ -121,6 +121,9 @@ public class ClaimRewards : MonoBehaviour
             else
             {
                 Debug.LogError("Failed to claim reward: " + www.error);
+                rewardPanel.SetActive(false);
+                notificationObject.SetActive(false);
+                MessageManager.Instance.ShowMessage("Reward could not be claimed.");
             }
         }
     }

@@ -16,7 +16,7 @@ public class TutorialManager : MonoBehaviour
 
     void Start()
     {
-        PlayerPrefs.GetInt("TutorialCompleted");
+        if (PlayerPrefs.GetInt("TutorialCompleted") == 0)
         {
             if (dialogues.Length > 0)
             {

@@ -48,6 +48,7 @@ public class AvtarPanel : MonoBehaviour
             if (aVtar.selected)
             {
                 SelectedAvtar = aVtar;
+                SelectedAvtarNum = i;
                 SetPRofileImage(aVtar.icon);
             }
         }
