@@ -188,6 +188,14 @@ public class CampaignTests : EngineTest
         Assert.Equal(("01", "10"), (Text("CardText0"), Text("CardText9")));
         Assert.Null(GameObject.Find("Lock0"));
         Assert.NotNull(GameObject.Find("Lock1"));
+        var levels = Levels;
+        levels.LevelHolder.City[1].unlocked = true;
+        New_LevelManager.Instance = null; // the level canvas shown without a level manager keeps the levels it holds
+        var canvas = GameObject.Find("LevelCanvas");
+        canvas.SetActive(false);
+        canvas.SetActive(true);
+        Assert.Null(GameObject.Find("Lock1"));
+        New_LevelManager.Instance = levels;
         Click("LevelButton0");
         Assert.Equal("Finish in position 3 or better", Text("GoalCard00"));
         Assert.Equal(1, Levels.levelToLoad);

@@ -148,7 +148,7 @@ public class CarTests : EngineTest
     [Fact]
     public void GarageShowsTheOwnedCarAndAnUpgradeRaisesItsLevel()
     {
-        var player = Owner(("car-rookie", 0), ("car-scout", 0), ("car-viper", 0));
+        var player = Owner(("car-rookie", 0), ("car-scout", 0), ("car-viper", 0), ("car-apex", 5));
         var scene = new SceneBuilder();
         var canvas = scene.Object("Garage");
         var garage = Ui<OuterGarageCanvas>(scene, canvas);
@@ -182,6 +182,8 @@ public class CarTests : EngineTest
         Assert.Equal(("You don't have enough coins.", "Scout"), (Message(), Text("G_CarName")));
         Click("ClassB");
         Assert.Equal("Viper", Text("G_CarName"));
+        Click("ClassS");
+        Assert.Equal(("Apex", "Maxed Out", "+ 0", "+ 0"), (Text("G_CarName"), Text("t_UpGradeCost"), Text("t_Diff_Speed"), Text("t_Diff_Durability")));
     }
 
     [Fact]

@@ -62,14 +62,19 @@ public class ProfileTests : EngineTest
     public void HeaderAndProfileShowThePlayerAndFollowRefreshes()
     {
         var player = LogIn();
+        lock (GameServer.Store) player.Xp = 50;
+        GameDataManager.instance.PlayerDataUpdate();
+        WaitFor(() => GameDataManager.instance.DataHolder.data.player_profile.xp.current_xp == 50);
         lock (GameServer.Store)
         {
             // The header's profile request waits on the store: what it shows now, PersistentUI drew from the data at hand.
             MainMenu().Wake();
             Engine.Step();
-            Assert.Equal(("racer", "500", "0", "5", "0/100"), (Text("HeaderName"), Text("Coins"), Text("Gems"), Text("Fuel"), Text("XP")));
+            Assert.Equal(("racer", "500", "0", "5", "50/100", 0.5f), (Text("HeaderName"), Text("Coins"), Text("Gems"), Text("Fuel"), Text("XP"), SceneBuilder.Find<Image>("HeaderXPBar").fillAmount));
         }
         Assert.Equal((player.UserId, "0", "100"), (Text("ProfileId"), Text("LowerXP"), Text("UpperXP")));
+        SceneBuilder.Find<ProfileCanvas>("Header").UpdateUserName();
+        Assert.Equal(0.5f, SceneBuilder.Find<Image>("HeaderXPBar").fillAmount);
 
         Click("InboxButton");
         Assert.True(Active("InboxTab") != null && Active("ProfileTab") == null);

@@ -130,8 +130,8 @@ public abstract class RaceLevel : EngineTest
         Add<Animator>(Img("DmgVFX", hud, "DmgVFX").gameObject);
         Add<Speedometer>(hud, new { carspeedText = Txt("Speedometer", hud) });
         Add<AnalogSpeedometer>(hud, new { Needle = Make("Needle", hud).transform, maxSpeed = 200f, minSpeedNeedleAngle = 120f, maxSpeedNeedleAngle = -120f });
-        for (int i = 0; i < 3; i++) Add<Slider>(Make("AiProgress" + i, hud)); // found before the player's bar, as ProgressBar expects
         var progress = Add<Slider>(Make("ProgressBar", hud)).gameObject;
+        for (int i = 0; i < 3; i++) Add<Slider>(Make("AiProgress" + i, hud));
         Img("ProgressFill", progress);
         Add<ProgressBar>(progress);
 

@@ -176,6 +176,7 @@ public class RaceTests : RaceLevel
         var car = StartRace();
         Engine.Run(2f);
         Assert.Equal((car.CurrentCarSpeed * 7.2f).ToString("0") + "km/h", Text("Speedometer"));
+        Assert.Equal(120f - 240f * car.CurrentCarSpeed * 9f / 200f, Object.FindObjectOfType<AnalogSpeedometer>().Needle.localEulerAngles.z, 1);
         Assert.Equal("4/4", Text("Position"));
         Assert.Equal(car.transform.position.x + 4f, Camera.main.transform.position.x, 3);
 
@@ -215,6 +216,9 @@ public class RaceTests : RaceLevel
         var car = StartRace();
         Engine.Run(1.5f);
         Assert.Null(GameObject.Find("PauseCanvas(Clone)"));
+        var menu = GameObject.Find("PauseMenu");
+        menu.SetActive(false);
+        menu.SetActive(true);
         Click("PauseButton");
         Assert.NotNull(GameObject.Find("PauseCanvas(Clone)"));
         float x = car.transform.position.x;

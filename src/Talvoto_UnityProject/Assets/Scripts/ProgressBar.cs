@@ -38,11 +38,14 @@ public class ProgressBar : MonoBehaviour
     {
         if (Car != null)
         {
+            if (progressbar.fillAmount < 1)
+            {
+                progressbar.fillAmount = Car.transform.position.x / maxDistance;
+            }
             for (int i = 0; i < AiCar.Length; i++)
             {
                 if (progressbar.fillAmount < 1)
                 {
-                    progressbar.fillAmount = Car.transform.position.x / maxDistance;
                     Aiprogressbar[i].value = AiCar[i].transform.position.x / maxDistance;
                 }
             }
@@ -69,7 +72,7 @@ public class ProgressBar : MonoBehaviour
         AiCar = GameObject.FindGameObjectsWithTag("Enemy");
         foreach (GameObject aiCar in AiCar)
         {
-            Aiprogressbar = FindObjectsOfType<Slider>();
+            Aiprogressbar = System.Array.FindAll(FindObjectsOfType<Slider>(), slider => slider != progressbarSlider);
         }
     }
 }

@@ -373,6 +373,7 @@ public class OuterGarageCanvas : MonoBehaviour
         else
         {
             UpgradeButton.interactable = false;
+            carstat = MainCarStat;
             t_UpGradeCost.text = "Maxed Out";
         }
 
@@ -518,7 +519,7 @@ public class OuterGarageCanvas : MonoBehaviour
     void RefreshCarDataAndUI()
     {
         GarageStatsUpdate(selectedCarNum);
-        CarStarUpdate(selectedCarNum);
+        CarStarUpdate(car.CarLevel);
         Debug.Log("Car stars updated.");
     }
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class WeaponsUpgradePanel : MonoBehaviour
+public class WeaponUpgradePanel : MonoBehaviour
 {
     public Button prevButton;
     public Button nextButton;

@@ -19,6 +19,10 @@ public class AnalogSpeedometer : MonoBehaviour
     void Start()
     {
         player = GameObject.FindGameObjectWithTag("Player");
+        if (player != null)
+        {
+            lastPosition = player.transform.position;
+        }
     }
 
     void LateUpdate()
@@ -26,6 +30,10 @@ public class AnalogSpeedometer : MonoBehaviour
         if (player == null)
         {
             player = GameObject.FindGameObjectWithTag("Player");
+            if (player != null)
+            {
+                lastPosition = player.transform.position;
+            }
         }
         if (player == null)
         {
@@ -33,7 +41,7 @@ public class AnalogSpeedometer : MonoBehaviour
         }
 
         float distanceMoved = Vector3.Distance(player.transform.position, lastPosition); // Calculate the distance moved since the last frame
-        speed = (distanceMoved / Time.fixedDeltaTime) * 9f; // Calculate the speed of the player based on the distance moved and the fixed time step
+        speed = Time.deltaTime > 0f ? (distanceMoved / Time.deltaTime) * 9f : 0f; // Calculate the speed of the player based on the distance moved and the frame's time (none while paused)
         lastPosition = player.transform.position;
 
         if (Needle != null)

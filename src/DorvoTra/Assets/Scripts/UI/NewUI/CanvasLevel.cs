@@ -113,23 +113,23 @@ public class CanvasLevel : MonoBehaviour
         if(New_LevelManager.Instance != null)
         {
           LevelHolder  = New_LevelManager.Instance.LevelHolder;
-        }
 
-        if (New_LevelManager.Instance.WorldType == WorldType.CITYDAY)
-        {
-            LevelDatabase = LevelHolder.City;
-        }
-        else if (New_LevelManager.Instance.WorldType == WorldType.DESERT)
-        {
-            LevelDatabase = LevelHolder.Desert;
-        }
-        else if (New_LevelManager.Instance.WorldType == WorldType.SPACE)
-        {
-            LevelDatabase = LevelHolder.Space;
-        }
-        else if (New_LevelManager.Instance.WorldType == WorldType.TIMEATTACK)
-        {
-            LevelDatabase = LevelHolder.TimeAttack;
+            if (New_LevelManager.Instance.WorldType == WorldType.CITYDAY)
+            {
+                LevelDatabase = LevelHolder.City;
+            }
+            else if (New_LevelManager.Instance.WorldType == WorldType.DESERT)
+            {
+                LevelDatabase = LevelHolder.Desert;
+            }
+            else if (New_LevelManager.Instance.WorldType == WorldType.SPACE)
+            {
+                LevelDatabase = LevelHolder.Space;
+            }
+            else if (New_LevelManager.Instance.WorldType == WorldType.TIMEATTACK)
+            {
+                LevelDatabase = LevelHolder.TimeAttack;
+            }
         }
 
         for (int i = 0; i < LevelDatabase.Length; i++)

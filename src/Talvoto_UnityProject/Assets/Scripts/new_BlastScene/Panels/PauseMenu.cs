@@ -54,7 +54,12 @@ public class PauseMenu : MonoBehaviour
         if (replayBtn != null)
             replayBtn.onClick.AddListener(ReplayGame);
 
-        
+        topDashboard = Instantiate(LoadPanel("TopDashBoard 1"));
+        pausePanelCanvas = Instantiate(LoadPanel("PauseCanvas"));
+    }
+
+    private void OnEnable()
+    {
         if (New_LevelManager.Instance != null)
         {
             New_LevelManager.Instance.Home += Home;
@@ -65,12 +70,6 @@ public class PauseMenu : MonoBehaviour
             Debug.Log("New_LevelManager.Instance Is Null At :" + gameObject.name);
 
         }
-        topDashboard = Instantiate(LoadPanel("TopDashBoard 1"));
-        pausePanelCanvas = Instantiate(LoadPanel("PauseCanvas"));
-    }
-
-    private void OnEnable()
-    {
         UpdateUi();
     }
 

@@ -12,7 +12,7 @@ public class ChapterSelection : MonoBehaviour
     public float spacing = 300f; 
     public float focusScale = 1.2f; 
     Color focusColor = Color.white; 
-    Color nonFocusColor = new Color(5,5,5,1); 
+    Color nonFocusColor = new Color(0.5f,0.5f,0.5f,1); 
 
     private int currentLevelIndex = 0; 
 

@@ -13,7 +13,8 @@ public class AudioSourceFinder : MonoBehaviour
         FoundedObjects = FindObjectsOfType<AudioSource>();
         foreach (var item in FoundedObjects)
         {
-            Tag.Add(item.gameObject.AddComponent<AudioSourceTag>());
+            AudioSourceTag existing = item.GetComponent<AudioSourceTag>();
+            Tag.Add(existing != null ? existing : item.gameObject.AddComponent<AudioSourceTag>());
         }
     }
     public void SetEnum()

@@ -36,7 +36,8 @@ public class ProfileCanvas : MonoBehaviour
             SetPlayerProfile(gameDataManager.GetPlayerProfileImage());
             if (gameDataManager != null)
             {
-                XPBar.fillAmount = gameDataManager.DataHolder.data.player_profile.xp.current_xp;
+                PlayerData_XP xp = gameDataManager.DataHolder.data.player_profile.xp;
+                XPBar.fillAmount = (xp.current_xp - xp.previous_xp_reward) / (xp.next_xp_reward - xp.previous_xp_reward);
                 usernameText.text = gameDataManager.DataHolder.data.username;
                 txt_playerlevel.text = "LVL " + gameDataManager.DataHolder.data.player_profile.player_level.ToString();
 
@@ -60,7 +61,8 @@ public class ProfileCanvas : MonoBehaviour
 
     public void UpdateUserName()
     {
-        XPBar.fillAmount = gameDataManager.DataHolder.data.player_profile.xp.current_xp;
+        PlayerData_XP xp = gameDataManager.DataHolder.data.player_profile.xp;
+        XPBar.fillAmount = (xp.current_xp - xp.previous_xp_reward) / (xp.next_xp_reward - xp.previous_xp_reward);
         usernameText.text = gameDataManager.DataHolder.data.username;
     }
     
