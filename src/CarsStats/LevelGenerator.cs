@@ -282,6 +282,7 @@ public class LevelGenerator : MonoBehaviour
         if (staticLists!=null && staticLists.Count > 0)
         {
             PositionX = StaticObs.MinSpawnRange;
+            finishLinePosition = FindObjectOfType<FinishLine>().transform.position;
                             while (T==false)
             {
                             TakeStaticObjFromList();
@@ -443,7 +444,7 @@ public class LevelGenerator : MonoBehaviour
         Lane lane = FindAnyObjectByType<Lane>();
         float obstacleSpawnPosition = lane.laneposition[spawn].transform.position.y;
         Vector2 position = new Vector2(0, obstacleSpawnPosition);
-        return StaticObstacles[randomIndex].transform;
+        return Instantiate(StaticObstacles[randomIndex], position, Quaternion.identity).transform;
     }
 
     #endregion
@@ -452,9 +453,13 @@ public class LevelGenerator : MonoBehaviour
 
     void GenerateHealthPickup()
     {
+        if (lane == null)
+        {
+            lane = FindObjectOfType<Lane>();
+        }
         float current = ambulanceObjects.MinSpawnRange;
 
-        for (int i = 0; i < ambulanceObjects.MaxSpawnRange; i++)
+        for (int i = 0; i < ambulanceCount; i++)
         {
             int randomLaneIndex = Random.Range(0, 4);
             float obstacleSpawnPosition = lane.laneposition[randomLaneIndex].transform.position.y;
@@ -536,17 +541,17 @@ public class LevelGenerator : MonoBehaviour
 
         if (aiSpawners != null)
         {
-            if(aiSpawners[0] != null)
+            if(aiSpawners.Length > 0 && aiSpawners[0] != null)
             {
                 AssignAi(aiSpawners[0], Bot1);
             }
 
-            if (aiSpawners[1] != null)
+            if (aiSpawners.Length > 1 && aiSpawners[1] != null)
             {
                 AssignAi(aiSpawners[1], Bot2);
             }
 
-            if (aiSpawners[2] != null)
+            if (aiSpawners.Length > 2 && aiSpawners[2] != null)
             {
                 AssignAi(aiSpawners[2], Bot3);
             }

@@ -25,7 +25,7 @@ public class SunController : MonoBehaviour
         {
             Vector3 sourcePosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
             Vector3 destination = new Vector3(targetX, transform.position.y, transform.position.z);
-            float step = Time.deltaTime / 8; // Using World Space Units as steps
+            float step = Time.deltaTime * speed; // Using World Space Units as steps
             transform.position = Vector3.MoveTowards(sourcePosition, destination, step);
         }
     }

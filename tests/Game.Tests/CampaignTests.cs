@@ -1,5 +1,7 @@
 using System.Linq;
 using GameBackend;
+using Unity.Netcode;
+using Unity.Netcode.Transports.UTP;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.SceneManagement;
@@ -240,6 +242,9 @@ public class CampaignTests : EngineTest
         Engine.Run(0.1f);
         Assert.NotNull(GameObject.Find("CITYDAY2(Clone)"));
         Assert.Equal("Level 2", Text("LevelNumber"));
+        var client = new GameObject("NetworkManager").AddComponent<UnityTransport>().gameObject.AddComponent<NetworkManager>();
+        new GameObject("OtherPlayer").AddComponent<UnityTransport>().gameObject.AddComponent<NetworkManager>().StartHost();
+        Assert.True(client.StartClient() && client.IsClient); // joined another player's game
         Levels.Event_Home();
         WaitFor(() => Levels.LevelHolder.City[1].unlocked);
         Assert.Equal("Home", SceneManager.GetActiveScene().name);

@@ -55,7 +55,7 @@ public class TrackTests : RaceLevel
         Add<BridgeTrackGenerator>(Obj("Bridge"), new { trackLength = 100f, startingTrackPrefab = Piece("BridgeStart", 10f), straightTrackPrefab = Piece("Straight", 10f), smallBridgePrefab = Piece("SmallBridge", 6f), bigBridgePrefab = Piece("BigBridge", 14f), endingTrackPrefab = Piece("BridgeEnd", 10f) });
         var road = Add<RoadGenerator>(Obj("Road"), new { desertRoad1 = Piece("Desert", 5f), desertRoad2 = Piece("Desert 2", 5f), totalRoadSegments = 3, roadLength = 5f });
         Add<ObstacleSpawner>(Obj("Obstacles"), new { obstaclePrefab = Piece("Cone", 1f), numberOfObstacles = 3, topLane = GameObject.Find("Lane3").transform, bottomLane = GameObject.Find("Lane0").transform });
-        var sun = Add<SunController>(Obj("Sun"), new { targetX = 10f });
+        var sun = Add<SunController>(Obj("Sun"), new { speed = 0.25f, targetX = 10f });
         Add<BackgroundSwitcher>(Obj("Backgrounds"), new { dayBackground = Obj("Day"), nightBackground = Obj("Night") });
         var sky = Add<RawImage>(Obj("Sky"));
         Add<ImageScroll>(sky.gameObject, new { image = sky, x = 0.5f });
@@ -63,7 +63,8 @@ public class TrackTests : RaceLevel
         var traffic = Add<Animator>(Obj("TrafficLoop"));
         Add<TrafficController>(traffic.gameObject, new { delay = 1f });
         var replay = Add<ReplayTraffic>(Obj("TrafficAttack"), new { animator = Add<Animator>(Obj("Attackers")), animationClipName = "Attack" });
-        var generator = Add<LevelGenerator>(Obj("LevelGenerator"), new { Bot1 = new AiProfile { LaneswitchProbabilty = 40f }, b_SaveBotProfile = true });
+        var generator = Add<LevelGenerator>(Obj("LevelGenerator"), new { Bot1 = new AiProfile { LaneswitchProbabilty = 40f }, b_SaveBotProfile = true, b_HealthPicups = true, ambulanceCount = 2,
+            StaticObstacles = new[] { Piece("Rock", 1f) }, TwoLaneSpawnCount = 2, StaticObs = new RangeGenerator { MinSpawnRange = 10, MaxSpawnRange = 1000, MinGap = 200, MaxGap = 201 } });
         var display = Add<LevelGeneratorDisplay>(generator.gameObject);
         scene.Wake();
         Engine.Step();
@@ -82,9 +83,15 @@ public class TrackTests : RaceLevel
         road.ClearRoad();
         Assert.Equal(0, road.transform.childCount);
 
-        generator.GenerateLevelPrefab();
+        GameObject.Find("SpawnerAi3").SetActive(false);
+        generator.GenerateLevelPrefab(); // two AI spawners, health pickups without obstacles
         Assert.Equal(40f, Object.FindObjectsOfType<AISpawner>()[0].LaneswitchProbabilty);
         Assert.Equal(40f, display.returnable.Ai1.LaneswitchProbabilty);
+        generator.b_Obstacle = generator.b_StaticObstacle = true;
+        generator.GenerateLevelPrefab();
+        var rocks = Object.FindObjectsOfType<SpriteRenderer>().Where(r => r.name == "Rock(Clone)").ToArray();
+        Assert.Equal(new[] { 210f, 210f }, Xs(rocks)); // the second pair would be past the finish line
+        Assert.All(rocks, r => Assert.Contains(r.transform.position.y, Lanes));
         generator.DeleteGeneratedObjects();
         Assert.Null(GameObject.Find("GeneratedLevelObject"));
 
@@ -92,10 +99,10 @@ public class TrackTests : RaceLevel
         var cones = Object.FindObjectsOfType<SpriteRenderer>().Where(r => r.name == "Cone(Clone)").ToArray();
         Assert.Equal(new[] { 0f, 5f }, Xs(cones));
         Assert.All(cones, c => Assert.Contains(c.transform.position.y, new[] { Lanes[0], Lanes[3] }));
-        Assert.Equal(1.2f / 8, sun.transform.position.x, 2);
+        Assert.Equal(1.2f * 0.25f, sun.transform.position.x, 2);
         Assert.True(GameObject.Find("Day") && !GameObject.Find("Night"));
         Assert.Equal(0.6f, sky.uvRect.x, 1);
-        Assert.Equal(10f, plane.transform.position.x);
+        Assert.Equal(8f, plane.transform.position.x, 3); // at the second point after 1 s, then on its way back
         Assert.Equal(7f, traffic.GetFloat("LoopTiming"));
         Assert.Equal(new[] { "Attack" }, replay.animator.playedStates);
     }

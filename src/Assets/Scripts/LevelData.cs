@@ -54,7 +54,7 @@ public class RangeGenerator
 
     public float RandomSpeed()
     {
-        return Random.Range(MinSpeed, MaxSpeed + 1f);
+        return Random.Range(MinSpeed, MaxSpeed);
     }
 }
 

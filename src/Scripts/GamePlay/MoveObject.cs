@@ -24,5 +24,14 @@ public class MoveObject : MonoBehaviour
                 movingTowardsPoint2 = false;
             }
         }
+        else
+        {
+            transform.position = Vector3.Lerp(point2.position, point1.position, t);
+            if (t >= 1f)
+            {
+                t = 0f;
+                movingTowardsPoint2 = true;
+            }
+        }
     }
 }

@@ -241,7 +241,7 @@ public class New_LevelManager : MonoBehaviour
 
     private void HomeScene()
     {
-        if (NetworkManager.Singleton != null && NetworkManager.Singleton.IsListening)
+        if (NetworkManager.Singleton != null && NetworkManager.Singleton.IsServer)
         {
             Debug.LogWarning("Network is running. Use NetworkSceneManager to change scenes properly.");
             NetworkManager.Singleton.SceneManager.LoadScene("Home", LoadSceneMode.Single);
