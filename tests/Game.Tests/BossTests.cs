@@ -174,6 +174,7 @@ public class BossTests : RaceLevel
         Assert.Equal(shield ? health : health - 100f, car.currentCarHealth);
         Assert.Equal(!shield, GameManager.instance.isGameOver);
         Assert.Equal(!shield, Shown("Smoke"));
+        Assert.True(superman.HitCar); // the first attack's hit
     }
 
     [Fact]
@@ -238,6 +239,7 @@ public class BossTests : RaceLevel
         Engine.Run(6.5f);
         Assert.False(Shown("SupermanRoot"));
         Assert.True(Shown("GameOverPanel"));
+        Assert.Equal(new[] { "A", "A" }, attack.GetComponent<Animator>().triggers); // the hit and one stop
     }
 
     [Fact]
@@ -247,6 +249,7 @@ public class BossTests : RaceLevel
         scene = new SceneBuilder();
         var canvas = Add<Canvas>(Obj("AlertCanvas"));
         canvas.worldCamera = Camera.main;
+        canvas.transform.localScale = Vector3.one / 108f; // a camera canvas: 1080 pixels span the view's 10 units
         Obj("Generated").tag = "GeneratedLevel";
         var root = With(Obj("NewSuperman", x: car.transform.position.x), typeof(Animator), typeof(BoxCollider2D));
         var child = Obj("Flyer", root, false, car.transform.position.x, 4f);

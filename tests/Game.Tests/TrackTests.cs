@@ -62,7 +62,7 @@ public class TrackTests : RaceLevel
         var plane = Add<MoveObject>(Obj("Plane"), new { point1 = Obj("From").transform, point2 = Obj("To", 10f).transform, speed = 1f });
         var traffic = Add<Animator>(Obj("TrafficLoop"));
         Add<TrafficController>(traffic.gameObject, new { delay = 1f });
-        var replay = Add<ReplayTraffic>(Obj("TrafficAttack"), new { animator = Add<Animator>(Obj("Attackers")), animationClipName = "Attack" });
+        var replay = Add<TrafficAttackController>(Obj("TrafficAttack"), new { animator = Add<Animator>(Obj("Attackers")), animationClipName = "Attack" });
         var generator = Add<LevelGenerator>(Obj("LevelGenerator"), new { Bot1 = new AiProfile { LaneswitchProbabilty = 40f }, b_SaveBotProfile = true });
         var display = Add<LevelGeneratorDisplay>(generator.gameObject);
         scene.Wake();
@@ -180,7 +180,7 @@ public class TrackTests : RaceLevel
         Assert.Equal(0.1f, Time.timeScale);
         float carX = car.transform.position.x, pushed = 2 * carX - rhino.transform.position.x;
         Hit(rhino, car);
-        Assert.Equal(pushed, car.transform.position.x, 2);
+        Assert.Equal(carX, car.transform.position.x); // pushed over a second, not in one frame
 
         ai.currentcarSpeed = 8f;
         Hit(alien, ai);
@@ -198,6 +198,7 @@ public class TrackTests : RaceLevel
         Hit(ambulance.transform.Find("Enabler").gameObject, car);
         Engine.Run(1f);
         Assert.Equal(1f, Time.timeScale); // the alien's slow motion is over
+        Assert.InRange(car.transform.position.x, carX + 0.2f, pushed - 0.2f); // halfway through the push
         Hit(ambulance, car);
         Assert.Equal(Stats[1].maxHealth - 3, car.currentCarHealth);
         Assert.False(ambulance.GetComponent<SpriteRenderer>().enabled);

@@ -172,13 +172,10 @@ public partial class DesertBossAI : BossAIBase
             {
                 SpriteRenderer = GetComponent<SpriteRenderer>();
             }
-            else
-            {
-                SpriteRenderer.sprite = Sp_Dead;
-                frontWheel.SetActive(false);
-                backWheel.SetActive(false);
-                WeaponParent.SetActive(false);
-            }
+            SpriteRenderer.sprite = Sp_Dead;
+            frontWheel.SetActive(false);
+            backWheel.SetActive(false);
+            WeaponParent.SetActive(false);
             currentmoveSpeed = 0;
         }
 

@@ -186,10 +186,10 @@ public class NewSupermanCollision : MonoBehaviour
     {
         Tracking = false; // Stop tracking the player
         TargetLocked = true; // Lock the target
-        float iconYPosition = AlertIcon.GetComponent<RectTransform>().anchoredPosition.y;
+        float playerYPosition = _player.transform.position.y;
 
-        // Get the Y position of the alert icon (which is snapped to the closest lane)
-        lockedYPosition = FindClosestLaneYPosition(iconYPosition);
+        // Snap the player's Y position to the closest lane (the lane the alert icon shows)
+        lockedYPosition = FindClosestLaneYPosition(playerYPosition);
 
         Debug.Log("Locked Y Position (Closest Lane): " + lockedYPosition);
 

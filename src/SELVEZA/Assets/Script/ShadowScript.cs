@@ -93,6 +93,7 @@ public class ShadowScript : MonoBehaviour
 
     IEnumerator SupermanStop()
     {
+        singletime = false;
         supermanAttack.AttackSuperman();
        
         yield return new WaitForSeconds(0.3f);
@@ -100,7 +101,6 @@ public class ShadowScript : MonoBehaviour
         _startShadowTracing = false;
         _supermanOnCar = false;
         _supermanMainParent.AttackModeOff();
-        singletime = false;
         stopShadowTracing();
        
         yield return new WaitForSeconds(1);

@@ -126,9 +126,9 @@ public class ShadowTracer : MonoBehaviour
             if (timer > Delay)
             {
                 Debug.Log("2...................");
+                ShadowFlag = true;
                 StartCoroutine(AttackDone(Delay2));
                 timer = 0f;
-                ShadowFlag = true;
             }
 
         }
@@ -193,7 +193,10 @@ public class ShadowTracer : MonoBehaviour
         smokeEffect.transform.position = playerCar.transform.position;
         roadCrackEffect.transform.position = playerCar.transform.position + new Vector3(0.5f, -1.2f, 0);
         yield return new WaitForSeconds(1.5f);
-        cameraShake.enabled = false;
+        if (cameraShake != null)
+        {
+            cameraShake.enabled = false;
+        }
 
     }
 

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 public class RhinoObstacle : MonoBehaviour
@@ -11,11 +12,11 @@ public class RhinoObstacle : MonoBehaviour
         animator = GetComponent<Animator>();
     }
 
-    private void OnTriggerEnter2D(Collider2D other)
+    private IEnumerator OnTriggerEnter2D(Collider2D other)
     {
         if (!isPushed)
         {
-
+            isPushed = true;
             animator.SetTrigger("CarHit");
             Transform carTransform = other.GetComponent<Transform>();
 
@@ -37,14 +38,13 @@ public class RhinoObstacle : MonoBehaviour
                 {
                     carTransform.position = Vector3.Lerp(start, pushedPosition, elapsedTime / duration);
                     elapsedTime += Time.deltaTime;
+                    yield return null;
                 }
 
                 // Reset the rhino to its normal position
 
                 animator.SetTrigger("Reset");
             }
-
-            isPushed = true;
         }
     }
 

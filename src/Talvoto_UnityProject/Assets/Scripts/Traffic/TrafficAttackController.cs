@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class ReplayTraffic : MonoBehaviour
+public class TrafficAttackController : MonoBehaviour
 {
     public Animator animator;
     public string animationClipName;
