@@ -13,6 +13,7 @@ public class ElectricBall : MonoBehaviour
     float damage = 5;
     [SerializeField]
     float damageInterval = 2;
+    int shocking;
 
 
 
@@ -45,6 +46,7 @@ public class ElectricBall : MonoBehaviour
     IEnumerator ApplyDamageOverTime(GameObject target)
     {
         float elapsedTime = 0;
+        shocking++;
 
         TriggerShockEffect(target, true);
 
@@ -56,7 +58,10 @@ public class ElectricBall : MonoBehaviour
         }
 
         TriggerShockEffect(target, false);
-        FinishEffect();
+        if (--shocking == 0)
+        {
+            FinishEffect();
+        }
     }
 
     void ApplyDamage(GameObject target)

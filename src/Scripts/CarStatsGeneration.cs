@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class CarStatsManager : MonoBehaviour
+public class CarStatsGeneration : MonoBehaviour
 {
 
 

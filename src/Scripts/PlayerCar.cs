@@ -423,6 +423,7 @@ public class PlayerCar : NetworkBehaviour
 
             boxCollider.isTrigger = false;
             boxCollider.enabled = true;
+            blinkStage = true;
         }
     }
         
@@ -585,7 +586,7 @@ public class PlayerCar : NetworkBehaviour
 
     public void MoveCarUpPressed()
     {
-        if (GameManager.instance.isGameOver) return;
+        if (GameManager.instance != null && GameManager.instance.isGameOver) return;
         if (carlane < 3)
         {
             if (isCarUp)
@@ -617,7 +618,7 @@ public class PlayerCar : NetworkBehaviour
     }
     public void MoveCarDownPressed()
     {
-        if (GameManager.instance.isGameOver) return;
+        if (GameManager.instance != null && GameManager.instance.isGameOver) return;
         if (carlane > 0)
         {
             if (isCarDown)
@@ -882,6 +883,7 @@ public class PlayerCar : NetworkBehaviour
         {
             healthVFX.SetActive(true);
             currentCarHealth += healthBoost;
+            currentCarHealth = Mathf.Clamp(currentCarHealth, 0, maxCarHealth);
         }
     }
 
@@ -973,6 +975,7 @@ public class PlayerCar : NetworkBehaviour
     void UsePowerUpServerRpc()
     {
         powerupCounter = powerupCounter + 1;
+        pickupBox = transform.GetChild(6);
         pickupBox.GetComponent<PickupBox>().UsePowerUp();
     }
 

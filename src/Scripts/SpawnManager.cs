@@ -230,7 +230,10 @@ public class SpawnManager : MonoBehaviour
 
             CarDataLoaded = carloaded;
 
-            LoadingCanvas.Instance.DisableAllLoadingScreens();
+            if (LoadingCanvas.Instance != null)
+            {
+                LoadingCanvas.Instance.DisableAllLoadingScreens();
+            }
 
             return OwnedCar.ToArray();
         }

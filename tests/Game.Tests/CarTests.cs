@@ -88,6 +88,7 @@ public class CarTests : EngineTest
         Owner(("car-viper", 2), ("car-apex", 0));
         GameDataManager.instance.CarAsNFTGarage();
         WaitFor(() => GameDataManager.instance.CarDataLoaded);
+        LoadingCanvas.Instance = null; // a scene without the loading canvas
         var owned = SpawnManager.Instance.GetPlayerCars(true);
         GameDataManager.instance.UpdateOwnedCarsStatus();
 

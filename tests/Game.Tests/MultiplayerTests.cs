@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using GameBackend;
 using Unity.Netcode;
 using Unity.Netcode.Transports.UTP;
@@ -9,6 +10,7 @@ using Unity.Services.Core;
 using Unity.Services.Relay;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -179,5 +181,23 @@ public class MultiplayerTests : RaceLevel, IDisposable
         Input.ReleaseKey(KeyCode.UpArrow);
         Engine.Run(2f);
         Assert.Equal(Lanes[1], car.transform.position.y, 1);
+
+        GameManager.instance = null; // a scene without the single-player manager: its lane button still works
+        GameManagerNetwork.instance.isGameOver = false;
+        SceneBuilder.Find<CarInputUp>("UpButton").OnPointerDown(new PointerEventData());
+        Assert.Equal(2, car.carlane);
+    }
+
+    [Fact]
+    public void ARemoteClientsSpaceUsesThePowerUpOfItsOwnCarOnTheServer()
+    {
+        var host = StartRace("Nitro Boost");
+        var client = Object.Instantiate(host.gameObject).GetComponent<PlayerCar>(); // the client's car as the server holds it
+        Engine.Step();
+        Engine.Send(GameObject.Find("PickupBox"), "OnTriggerEnter2D", client.GetComponent<BoxCollider2D>());
+        // The client's space press arrives as this RPC on the server's copy of its car, whose Update never saw the key.
+        typeof(PlayerCar).GetMethod("UsePowerUpServerRpc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(client, null);
+        Assert.True(client.transform.Find("Nitro").gameObject.activeSelf);
+        Assert.False(host.transform.Find("Nitro").gameObject.activeSelf);
     }
 }

@@ -66,6 +66,10 @@ public class RaceTests : RaceLevel
         Assert.Equal((Health - 10) / Health, SceneBuilder.Find<Image>("HealthBar").fillAmount, 3);
 
         Engine.Run(2.5f);
+        car.ActivateShield(); // a shield taken after the blinking keeps its collision bypass
+        Engine.Step();
+        Assert.True(car.isShieldOn && car.GetComponent<BoxCollider2D>().isTrigger);
+        Engine.Run(5f);
         car.TakeDamage(Health - 10);
         Engine.Run(4.5f);
         Assert.NotNull(GameObject.Find("GameOverPanel"));
@@ -149,13 +153,28 @@ public class RaceTests : RaceLevel
         Engine.Step();
         Send("Bomb(Clone)", ai);
         Send("ElectricBall(Clone)", ai);
+        Engine.Run(1f);
+        Send("ElectricBall(Clone)", Ai("Ai2")); // a second car runs into the ball later
         Engine.Run(6.5f);
-        Assert.Equal(Health - 8 - 3 * 5, ai.currentHealth);
+        Assert.False(Ai("Ai2").transform.Find("FX/Shock").gameObject.activeSelf);
+        Assert.Equal(Health - 8 - 3 * 5 - 0.1f * 361, ai.currentHealth, 2); // and a tenth each frame of the shock
         Assert.Equal(ai.currentHealth / Health, bar.fillAmount, 3);
 
         ai.HealthBoost();
         Engine.Step();
-        Assert.Equal((Health - 3) / Health, bar.fillAmount, 3);
+        Assert.Equal((Health - 3 - 36.1f) / Health, bar.fillAmount, 3);
+    }
+
+    [Fact]
+    public void AnAiCarHoldingAPowerUpUsesItOnTrafficAhead()
+    {
+        Build();
+        Engine.Run(0.5f);
+        var ai = Ai("Ai1");
+        Send("PickupBox", ai);
+        new GameObject("Traffic") { tag = "NPC" }.AddComponent<BoxCollider2D>().transform.position = ai.transform.position + new Vector3(5f, 0f);
+        Engine.Step();
+        Assert.True(ai.isInvulnerable && ai.transform.Find("FX/Shield").gameObject.activeSelf);
     }
 
     [Fact]

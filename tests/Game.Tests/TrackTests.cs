@@ -191,7 +191,7 @@ public class TrackTests : RaceLevel
         Engine.Send(wall, "OnCollisionEnter2D", new Collision2D(ai.GetComponent<BoxCollider2D>(), wall.GetComponent<BoxCollider2D>()));
         Assert.True(ai.blinking);
         Hit(medkit, ai);
-        Assert.Equal(Stats[1].maxHealth + 12, ai.currentHealth); // healthBoost 20, not capped
+        Assert.Equal(Stats[1].maxHealth, ai.currentHealth); // healthBoost 20, capped at the maximum
 
         Hit(ambulance, car); // asleep: has not found the cars yet
         Assert.Equal(Stats[1].maxHealth - 8, car.currentCarHealth);

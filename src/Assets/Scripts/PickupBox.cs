@@ -60,7 +60,7 @@ public class PickupBox : MonoBehaviour
     private void HandleEnemyCollision(Collider2D other)
     {
         AICar enemyCar = other.GetComponent<AICar>();
-        if (enemyCar == null) return;
+        if (enemyCar == null || enemyCar.hasPowerUp) return;
 
         AssignRandomPowerUp();
         AttachToCar(other.transform);
@@ -110,7 +110,7 @@ public class PickupBox : MonoBehaviour
 
         if (powerUp == null) return;
 
-        playerCar = GameObject.FindGameObjectWithTag(PlayerCarTag);
+        playerCar = transform.parent.gameObject;
 
         if (playerCar == null) return;
 

@@ -153,7 +153,7 @@ public class AICar : MonoBehaviour
     public float handlingStrength;
     float C_Maxspeed;
     public float C_accelerationRate;
-    private float shockdamage;
+    private float shockdamage = 0.1f;
     private bool FrontBoolFlag ;
     private bool BackBoolFlag;
     private LayerMask layerMask;
@@ -296,6 +296,7 @@ public class AICar : MonoBehaviour
             if (hasPowerUp)
             {
                 timer = 5;
+                AIPowerUpUse();
             }
             hasPowerUp = false;
             powerupUsed = false;
@@ -562,11 +563,11 @@ public class AICar : MonoBehaviour
 
         if (collision.CompareTag("Rocket"))
         {
-            randomNumber = Mathf.Max(0, Random.Range(randomNumber - 1, randomNumber + 1));
+            randomNumber = Mathf.Clamp(Random.Range(randomNumber - 1, randomNumber + 2), 0, laneComponent.laneposition.Length - 1);
         }
         if (collision.CompareTag("Bomb"))
         {
-            randomNumber = Mathf.Max(0, Random.Range(randomNumber - 1, randomNumber + 1));
+            randomNumber = Mathf.Clamp(Random.Range(randomNumber - 1, randomNumber + 2), 0, laneComponent.laneposition.Length - 1);
         }
        
     }
@@ -574,7 +575,7 @@ public class AICar : MonoBehaviour
     private void OnTriggerExit2D(Collider2D collision)
     {
         isColliding= false;
-        sparkFX.SetActive(false);
+        cachedSparkFX.SetActive(false);
         if (collision.CompareTag("Grease") && carSkid)
         {
             StopSkid();
@@ -792,6 +793,7 @@ public class AICar : MonoBehaviour
         {
             healthVFX.SetActive(true);
             currentHealth += healthBoost;
+            currentHealth = Mathf.Clamp(currentHealth, 0, maxHealth);
         }
     }
 

@@ -13,6 +13,7 @@ public class ActionButton : Button
         if (GameManager.instance.isGameOver)
         {
             GetComponent<Button>().interactable = false;
+            return;
         }
         base.OnPointerDown(eventData);
 
@@ -29,6 +30,9 @@ public class ActionButton : Button
     }
     public override void OnPointerUp(PointerEventData eventData)
     {
-        anim.SetBool ("Clicked", false);
+        if (anim != null)
+        {
+            anim.SetBool ("Clicked", false);
+        }
     }
 }

@@ -39,6 +39,7 @@ public class CarHealth : MonoBehaviour
             playerCar.GetComponent<PlayerCar>().HealthBoost();
 
             gameObject.GetComponent<SpriteRenderer>().enabled = false;
+            gameObject.GetComponent<Collider2D>().enabled = false;
         }
         else if (col.gameObject.CompareTag("Enemy"))
         {
@@ -54,6 +55,7 @@ public class CarHealth : MonoBehaviour
                     aiCar[i].GetComponent<AICar>().HealthBoost();
 
                     gameObject.GetComponent<SpriteRenderer>().enabled = false;
+                    gameObject.GetComponent<Collider2D>().enabled = false;
 
                     break;
                 }
