@@ -16,6 +16,14 @@ namespace UnityEngine.AddressableAssets
             return new AsyncOperationHandle<GameObject>(key, () => Find(key, out GameObject prefab) ? (true, Object.Instantiate(prefab, parent)) : (false, null));
         }
 
+        /// <summary>Destroys an instance that InstantiateAsync made, releasing it.</summary>
+        public static bool ReleaseInstance(GameObject instance)
+        {
+            if (!instance) return false;
+            Object.Destroy(instance);
+            return true;
+        }
+
         static bool Find<TObject>(object key, out TObject asset)
         {
             Object found = (key as AssetReference)?.asset;

@@ -26,6 +26,7 @@ namespace Unity.Netcode
         public bool IsListening => IsServer || IsClient;
 
         public event Action<ulong> OnClientConnectedCallback;
+        public event Action<ulong> OnClientDisconnectCallback;
 
         void Awake() => DontDestroyOnLoad(gameObject);
 
@@ -99,6 +100,7 @@ namespace Unity.Netcode
 
         void Clear()
         {
+            if (server != null && server != this) server.OnClientDisconnectCallback?.Invoke(LocalClientId);
             servers.Remove(this);
             server = null;
             IsServer = IsClient = false;

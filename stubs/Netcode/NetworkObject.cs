@@ -52,6 +52,7 @@ namespace Unity.Netcode
         public bool IsOwner => NetworkObject is NetworkObject o && o.IsSpawned && o.manager.LocalClientId == NetworkManager.ServerClientId;
 
         public virtual void OnNetworkSpawn() { }
+        public virtual void OnDestroy() { }
 
         internal void BindVariables()
         {

@@ -89,7 +89,7 @@ public class MultiplayerTests : RaceLevel, IDisposable
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void AClientJoinsTheListedLobbysRelayCodeAndAnUnknownCodeFails(bool known)
+    public void AClientJoinsTheListedLobbysRelayCodeAndAnUnknownCodeFailsUncounted(bool known)
     {
         Multiplayer();
         var host = Peer("OtherPlayer");
@@ -99,7 +99,8 @@ public class MultiplayerTests : RaceLevel, IDisposable
         host.OnClientConnectedCallback += id => seen = id;
 
         Click("NextButton");
-        WaitFor(() => lobby.Joins == 1 && (seen == 1 || log.Contains(" Relay Client Error: Join code not found: NOCODE")));
+        WaitFor(() => seen == 1 || log.Contains(" Relay Client Error: Join code not found: NOCODE"));
+        Assert.Equal(known, Engine.RunUntil(() => lobby.Joins == 1, known ? 10 : 1));
         Assert.Equal(known, NetworkManager.Singleton.IsClient);
     }
 
@@ -124,7 +125,7 @@ public class MultiplayerTests : RaceLevel, IDisposable
     }
 
     [Fact]
-    public void TheDedicatedServerStartsFromThePayloadFileAndCountsAClientOnItsRelay()
+    public void TheDedicatedServerStartsFromThePayloadFileAndCountsAClientOnItsRelayUntilItLeaves()
     {
         string file = Path.GetTempFileName();
         File.WriteAllText(file, "{\"allocation\":{\"connectionInfo\":{\"ip\":\"127.0.0.1\",\"port\":7777,\"allocationIdBytes\":[1],\"key\":[2],\"connectionData\":[3,4],\"serverConnectionData\":[5]}}}");
@@ -138,6 +139,9 @@ public class MultiplayerTests : RaceLevel, IDisposable
         client.GetComponent<UnityTransport>().SetRelayServerData("127.0.0.1", 7777, new byte[] { 9 }, new byte[] { 8 }, new byte[] { 7 }, new byte[] { 3, 4 });
         client.StartClient();
         Assert.Equal("Players Ready 1/4", PlayersReady);
+        Object.Destroy(client.gameObject);
+        Engine.Step();
+        Assert.Equal("Players Ready 0/4", PlayersReady);
     }
 
     [Fact]

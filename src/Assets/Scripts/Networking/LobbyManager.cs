@@ -55,11 +55,13 @@ public class LobbyManager : NetworkBehaviour
     private void OnEnable()
     {
         NetworkManager.OnClientConnectedCallback += OnClientConnected;
+        NetworkManager.OnClientDisconnectCallback += OnClientDisconnected;
     }
 
     private void OnDisable()
     {
         NetworkManager.OnClientConnectedCallback -= OnClientConnected;
+        NetworkManager.OnClientDisconnectCallback -= OnClientDisconnected;
     }
 
     private void OnClientConnected(ulong clientId)
@@ -78,6 +80,15 @@ public class LobbyManager : NetworkBehaviour
                 StartCoroutine(StartCountdown());
                 countdownStarted = true;
             }
+        }
+    }
+
+    private void OnClientDisconnected(ulong clientId)
+    {
+        if (IsServer)
+        {
+            playerCount.Value--;
+            UpdatePlayersReadyClientRpc(playerCount.Value);
         }
     }
 

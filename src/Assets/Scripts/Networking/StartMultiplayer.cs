@@ -17,6 +17,11 @@ public class StartMultiplayer : MonoBehaviour
         {
             Debug.Log("Multiplayer session already running.");
         }
+        else if (NetworkManager.Singleton == null)
+        {
+            Debug.LogError("No NetworkManager in the scene: multiplayer cannot start.");
+            return;
+        }
         else
         {
             NetworkManager.Singleton.StartHost();

@@ -41,7 +41,7 @@ public class RelayConnectorModern : MonoBehaviour
     {
         string apiUrl = "https://lobby-backend.example/api/public/v0/fetch-available-lobby";
 
-        UnityWebRequest request = UnityWebRequest.Get(apiUrl);
+        using UnityWebRequest request = UnityWebRequest.Get(apiUrl);
         var operation = request.SendWebRequest();
 
         while (!operation.isDone)
@@ -56,7 +56,6 @@ public class RelayConnectorModern : MonoBehaviour
             }
             string joinCode = (string)lobbies[0]["join_code"];
             Debug.Log("✅ Fetched join code from backend: " + joinCode);
-            StartCoroutine(ConfirmClientJoiningLobby(joinCode));
             return joinCode;
         }
         else
@@ -70,7 +69,7 @@ public class RelayConnectorModern : MonoBehaviour
     {
         string apiUrl = $"https://lobby-backend.example/api/public/v0/join-available-lobby/{joinCode}";
 
-        UnityWebRequest request = UnityWebRequest.PostWwwForm(apiUrl, "");
+        using UnityWebRequest request = UnityWebRequest.PostWwwForm(apiUrl, "");
         request.downloadHandler = new DownloadHandlerBuffer();
 
         yield return request.SendWebRequest();
@@ -150,6 +149,7 @@ public class RelayConnectorModern : MonoBehaviour
 
             NetworkManager.Singleton.StartClient();
             Debug.Log(" Client joined Relay lobby: " + joinCode);
+            StartCoroutine(ConfirmClientJoiningLobby(joinCode));
         }
         catch (RelayServiceException e)
         {

@@ -77,4 +77,11 @@ public class PlayerCameraSetup : NetworkBehaviour
             Debug.LogError("Failed to load the map-specific camera!");
         }
     }
+
+    // Release the Addressables instance of the camera with the player
+    public override void OnDestroy()
+    {
+        if (spawnedCamera != null) Addressables.ReleaseInstance(spawnedCamera);
+        base.OnDestroy();
+    }
 }

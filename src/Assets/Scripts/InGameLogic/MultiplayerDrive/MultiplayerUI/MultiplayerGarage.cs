@@ -74,6 +74,7 @@ public class MultiplayerGarage : MonoBehaviour
         yield return new WaitUntil(() => GameDataManager.instance.CarDataLoaded);
 
         // Once the condition is met, initialize the garage and update stats
+        if (spawnManager == null) yield break;
         Init(true);
         GarageStatsUpdate(selectedCarNum);
     }
