@@ -42,9 +42,8 @@ public class AuthManager : MonoBehaviour
         if (www.result == UnityWebRequest.Result.Success)
         {
             print(www.downloadHandler.text);
-            string jsonString = www.downloadHandler.text;
-            var N = JSON.Parse(jsonString);
-            string messageValue = N["message"].Value;
+            var json = JSON.Parse(www.downloadHandler.text);
+            string messageValue = json["message"].Value;
             signUpStatusText.text = messageValue;
         }
         else
@@ -56,9 +55,9 @@ public class AuthManager : MonoBehaviour
 
         public void LoginUser()
     {
-        StartCoroutine(UserLogin());
+        StartCoroutine(LoginUserCoroutine());
     }
-    IEnumerator UserLogin()
+    IEnumerator LoginUserCoroutine()
     {
         string url = baseUrl + "/login";
 
@@ -75,9 +74,8 @@ public class AuthManager : MonoBehaviour
         if (www.result == UnityWebRequest.Result.Success)
         {
             print(www.downloadHandler.text);
-            string jsonString = www.downloadHandler.text;
-            var NJ = JSON.Parse(jsonString);
-            string messageValue = NJ["message"].Value;
+            var json = JSON.Parse(www.downloadHandler.text);
+            string messageValue = json["message"].Value;
             loginStatusText.text = messageValue;
         }
         else
