@@ -52,8 +52,7 @@ public class ValidateOTP : MonoBehaviour
                 if(www.responseCode == 200){
                     Debug.Log(www.downloadHandler.text);
                     statusText.text = "User Verified Successfully";
-                    string message = "User Verified Successfully!!";
-                    MessageManager.Instance.ShowMessage(message);
+                    MessageManager.Instance.ShowMessage("User Verified Successfully!!");
                     
                     yield return new WaitForSeconds(1.5f);
                     loginCanvas.SetActive(true);
