@@ -23,7 +23,7 @@ public partial class UserLogin : MonoBehaviour
 
     [SerializeField] private GameObject welcomeScreen;
 
-    bool loginSuccess = new bool();
+    bool loginSuccess;
 
     public TMP_InputField[] resetPassOtpFields;
     [SerializeField] private TMP_Text otpstatusText;
