@@ -180,7 +180,7 @@ public class EmailSignUp : MonoBehaviour
         }
     }
 
-    string ResetOTP()
+    string GetResetOTP()
     {
         string otpCode = "";
 
@@ -193,32 +193,32 @@ public class EmailSignUp : MonoBehaviour
 
     public void VerifyResetPasswordOTP()
     {
-        StartCoroutine(ResetNewPassword());
+        StartCoroutine(SendResetOTPVerificationRequest());
     }
 
-    IEnumerator ResetNewPassword()
+    IEnumerator SendResetOTPVerificationRequest()
     {
         string resetPassEmail = resetPassEmailField.text;
-        string otpCode = ResetOTP();
+        string otpCode = GetResetOTP();
         Debug.Log(otpCode);
 
         WWWForm form = new WWWForm();
         form.AddField("otp", otpCode);
         form.AddField("email", resetPassEmail);
 
-        using (UnityWebRequest forgotEmailRequest = UnityWebRequest.Post(verifyresePassOTPURL, form))
+        using (UnityWebRequest request = UnityWebRequest.Post(verifyresePassOTPURL, form))
         {
-            yield return forgotEmailRequest.SendWebRequest();
+            yield return request.SendWebRequest();
 
-            if (forgotEmailRequest.result == UnityWebRequest.Result.Success)
+            if (request.result == UnityWebRequest.Result.Success)
             {
                 statusText.text = "Password Reset Successfully";
                 Debug.Log("Password Reset Successfully");
-                Debug.Log(forgotEmailRequest.downloadHandler.text);
+                Debug.Log(request.downloadHandler.text);
             }
             else
             {
-                Debug.LogError("Process Failed! " + forgotEmailRequest.error);
+                Debug.LogError("Process Failed! " + request.error);
             }
         }
     }

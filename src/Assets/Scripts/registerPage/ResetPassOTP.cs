@@ -12,7 +12,7 @@ public class ResetPassOTP : MonoBehaviour
 
     [SerializeField] private GameObject forgetPasswordCanvas;   
 
-    string ResetOTP()
+    string GetResetOTP()
     {
         string otpCode = "";
 
@@ -25,28 +25,28 @@ public class ResetPassOTP : MonoBehaviour
 
     public void VerifyResetPasswordOTP()
     {
-        StartCoroutine(ResetNewPassword());
+        StartCoroutine(SendResetOTPVerificationRequest());
     }
 
-    IEnumerator ResetNewPassword()
+    IEnumerator SendResetOTPVerificationRequest()
     {
         string resetPassEmail = emailField.text;
-        string otpCode = ResetOTP();
+        string otpCode = GetResetOTP();
 
         WWWForm form = new WWWForm();
         form.AddField("otp", otpCode);
         form.AddField("email", resetPassEmail);
 
-        using (UnityWebRequest forgotEmailRequest = UnityWebRequest.Post(GameDataManager.instance.Link.Link_VerifyResetPassword(), form))
+        using (UnityWebRequest request = UnityWebRequest.Post(GameDataManager.instance.Link.Link_VerifyResetPassword(), form))
         {
-            yield return forgotEmailRequest.SendWebRequest();
+            yield return request.SendWebRequest();
 
-            if (forgotEmailRequest.result == UnityWebRequest.Result.Success)
+            if (request.result == UnityWebRequest.Result.Success)
             {
-                if (forgotEmailRequest.responseCode == 200)
+                if (request.responseCode == 200)
                 {
                     resetPassCanvas.SetActive(true);
-                    Debug.Log(forgotEmailRequest.downloadHandler.text);
+                    Debug.Log(request.downloadHandler.text);
 
                     MessageManager.Instance.ShowMessage("User Verified Successfully!!");
                     forgetPasswordCanvas.SetActive(false);
@@ -55,7 +55,7 @@ public class ResetPassOTP : MonoBehaviour
             }
             else
             {
-                Debug.LogError("Process Failed! " + forgotEmailRequest.error);
+                Debug.LogError("Process Failed! " + request.error);
             }
         }
     }
