@@ -66,10 +66,10 @@ public class CarfetchScript : MonoBehaviour
     }
     public void FetchCar()
     {
-        StartCoroutine(SendRegistrationRequest());
+        StartCoroutine(FetchCarsRequest());
     }
 
-    IEnumerator SendRegistrationRequest()
+    IEnumerator FetchCarsRequest()
     {
 
         using (UnityWebRequest www = UnityWebRequest.Get(GameDataManager.instance.Link.Link_CarFetch()))
