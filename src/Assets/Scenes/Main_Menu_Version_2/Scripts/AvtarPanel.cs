@@ -32,7 +32,7 @@ public class AvtarPanel : MonoBehaviour
         SetImage();
     }
 
-    private void SetPRofileImage(Sprite image)
+    private void SetProfileImage(Sprite image)
     {
         ProfileImage.sprite = image;
     }
@@ -42,14 +42,14 @@ public class AvtarPanel : MonoBehaviour
         for (int i = 0; i < avtars.Length; i++)
         {
             Button b = Button[i];
-            Avtar aVtar = avtars[i];
+            Avtar avtar = avtars[i];
             b.GetComponent<Image>().sprite = avtars[i].icon;
-            b.interactable = aVtar.owned;
-            if (aVtar.selected)
+            b.interactable = avtar.owned;
+            if (avtar.selected)
             {
-                SelectedAvtar = aVtar;
+                SelectedAvtar = avtar;
                 SelectedAvtarNum = i;
-                SetPRofileImage(aVtar.icon);
+                SetProfileImage(avtar.icon);
             }
         }
     }
