@@ -269,7 +269,7 @@ public class New_LevelManager : MonoBehaviour
         Req.HasAuth = true;
         string Link= GameDataManager.instance.Link.Link_PlayerProgress()+ GameDataManager.instance.DataHolder.data.user_progress_id;
         StartCoroutine(Req.GetReq(levelServer_Req, levelServer_Req,Link));
-        yield return new WaitUntil(() => Req.condition);
+        yield return new WaitUntil(() => Req.isDone);
         levelServer_Req = Req.Output;
         
         if (levelServer_Req.data == null || levelServer_Req.data.unlocked_levels == null) {

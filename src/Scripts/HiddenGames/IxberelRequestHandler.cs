@@ -25,7 +25,7 @@ public class IxberelRequestHandler : MonoBehaviour
         var webrequest = new WebReqHandler<yash, Dada>();
         WWWForm form = new WWWForm();
         StartCoroutine(webrequest.PostReq(yasha, dada, "www.google.com", form));
-        yield return new WaitUntil(() => webrequest.condition);
+        yield return new WaitUntil(() => webrequest.isDone);
         Debug.Log("...............................................................Completed");
     }
 }

@@ -4,9 +4,9 @@ using System.Collections;
 
 public class WebReqHandler<T1, T2>
 {
-    public bool condition;
+    public bool isDone;
     public bool HasAuth;
-    public string ReturnMessege;
+    public string ReturnMessage;
     public T2 Output;
 
     public IEnumerator PostReq(T1 InputClass, T2 OutputClass, string url, WWWForm form)
@@ -21,15 +21,15 @@ public class WebReqHandler<T1, T2>
 
         if (webRequest.result == UnityWebRequest.Result.Success)
         {
-            ReturnMessege = webRequest.downloadHandler.text;
-            Debug.Log(ReturnMessege);
-            condition = true;
-            Output = JsonUtility.FromJson<T2>(ReturnMessege);
+            ReturnMessage = webRequest.downloadHandler.text;
+            Debug.Log(ReturnMessage);
+            isDone = true;
+            Output = JsonUtility.FromJson<T2>(ReturnMessage);
         }
         else
         {
             Debug.Log("Failed To Load Data");
-            condition = true;
+            isDone = true;
         }
     }
     public IEnumerator GetReq(T1 InputClass, T2 OutputClass, string url)
@@ -44,14 +44,14 @@ public class WebReqHandler<T1, T2>
 
         if (webRequest.result == UnityWebRequest.Result.Success)
         {
-            ReturnMessege = webRequest.downloadHandler.text;
-            condition = true;
-            Output = JsonUtility.FromJson<T2>(ReturnMessege);
+            ReturnMessage = webRequest.downloadHandler.text;
+            isDone = true;
+            Output = JsonUtility.FromJson<T2>(ReturnMessage);
         }
         else
         {
             Debug.Log("Failed To Load Data");
-            condition = true;
+            isDone = true;
         }
     }
 }
