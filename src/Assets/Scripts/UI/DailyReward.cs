@@ -65,7 +65,6 @@ public class DailyReward : MonoBehaviour
         {
             request.SetRequestHeader("Authorization", "BEARER " + GameDataManager.instance.GetToken());
             yield return request.SendWebRequest();
-            var success = request.result;
            if(GameDataManager.instance.CanClaimDailyReward())
                 ClaimButton.interactable = true;
            else

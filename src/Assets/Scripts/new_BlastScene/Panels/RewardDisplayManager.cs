@@ -71,7 +71,6 @@ public class RewardDisplayManager : MonoBehaviour
         {
             RewardInfo rewardInfo = rewardInfoData.reward_info;
             int prizeFor = rewardInfo.prize_for;
-            string title = rewardInfo.title;
 
             if (prizeFor >= 1 && prizeFor <= 3)
             {

@@ -79,7 +79,7 @@ public class PlayerProfile : MonoBehaviour
         lowerXPText.text = previousXP.ToString();
         upperXPText.text = nextXP.ToString();
 
-        float value = (float)(currentXP - previousXP) / (nextXP - previousXP);
+        float value = (currentXP - previousXP) / (nextXP - previousXP);
         XPBar.fillAmount = value;
     }
 
@@ -122,12 +122,10 @@ public class PlayerProfile : MonoBehaviour
             yield break;
         }
 
-        empty empty = new();
-
-        WWWForm form1 = new WWWForm();
+        WWWForm form = new WWWForm();
         string username = usernameText != null ? usernameText.text : "";
 
-        form1.AddField("username", username);
+        form.AddField("username", username);
 
         if (string.IsNullOrEmpty(username))
         {
@@ -140,7 +138,7 @@ public class PlayerProfile : MonoBehaviour
 
         using var webRequest = UnityWebRequest.Post(
             gameDataManager.Link.Link_SaveProfileImage() + gameDataManager.DataHolder.data._id,
-            form1
+            form
         );
 
         webRequest.SetRequestHeader("Authorization", "Bearer " + gameDataManager.DataHolder.access_token);
