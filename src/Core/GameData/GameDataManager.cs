@@ -40,7 +40,7 @@ public class GameDataManager : MonoBehaviour
     private string AccessToken;
 
     // Profile Image For Update
-    private Avtar Avtar;
+    private Avtar selectedAvtar;
 
 
     private void Awake()
@@ -179,10 +179,10 @@ public class GameDataManager : MonoBehaviour
 
     private IEnumerator RequestNftCarData()
     {
-        var NftCarDataUrl = Link.Link_NftCar();
+        var nftCarDataUrl = Link.Link_NftCar();
         var form = new WWWForm();
         form.AddField("wallet_address", DataHolder.data.wallet_address);
-        using (UnityWebRequest request = UnityWebRequest.Post(NftCarDataUrl, form))
+        using (UnityWebRequest request = UnityWebRequest.Post(nftCarDataUrl, form))
         {
             request.SetRequestHeader("Authorization", "Bearer " + GameDataManager.instance.GetToken());
             yield return request.SendWebRequest();
@@ -460,7 +460,7 @@ public class GameDataManager : MonoBehaviour
         string url = $"https://game-api.example/api/private/v0/update-user-details/{instance.DataHolder.data._id}";
 
         var form = new WWWForm();
-        form.AddField("img_url", Avtar.id);
+        form.AddField("img_url", selectedAvtar.id);
         using (UnityWebRequest request = UnityWebRequest.Post(url, form))
         {
             request.SetRequestHeader("Authorization", "Bearer " + GetToken());
@@ -479,7 +479,7 @@ public class GameDataManager : MonoBehaviour
     /// <param name="avtar"></param>
     public void SendPlayerImageData(Avtar avtar)
     {
-        Avtar = avtar;
+        selectedAvtar = avtar;
         StartCoroutine(Cor_SendPlayerData());
     }
 
@@ -491,10 +491,10 @@ public class GameDataManager : MonoBehaviour
     /// <returns></returns> 
     public Sprite GetPlayerProfileImage()
     {
-        foreach (var Image in avtars)
+        foreach (var avtar in avtars)
         {
-            if (DataHolder.data.img_url == Image.id)
-                return Image.icon;
+            if (DataHolder.data.img_url == avtar.id)
+                return avtar.icon;
         }
 
         return avtars[0].icon;
