@@ -10,7 +10,7 @@ public class Car
     public Sprite carIcon;
     public Sprite carCard;
     public CarClass carClass;
-    public CarCatagoory carType;
+    public CarCategory carType;
 
     public int nftId;
 

@@ -12,7 +12,7 @@ public class CarList
     public AssetReferenceGameObject Car;
 
     public CarClass carClass;
-    public CarCatagoory carType;
+    public CarCategory carType;
 
     public Carstat Level1;
     public Carstat Level2;

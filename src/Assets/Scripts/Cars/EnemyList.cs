@@ -9,7 +9,7 @@ public class AiList
     public GameObject carObj;
 
     public CarClass carClass;
-    public CarCatagoory carType;
+    public CarCategory carType;
 
     public bool loaded;
 

@@ -15,7 +15,7 @@ public class New_GameManager : MonoBehaviour
 
     [Header("Player")]
     public GameObject selectedCar;
-    public CarCatagoory PlayerCarType;
+    public CarCategory PlayerCarType;
     public CarClass PlayerClass;
     private int selectedOption = 0;
     private AudioManager audioManager;

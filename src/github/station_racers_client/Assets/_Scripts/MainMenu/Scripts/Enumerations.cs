@@ -15,7 +15,7 @@ public enum CarLevel { }
 
 public enum CarName { }
 
-public enum CarCatagoory { }
+public enum CarCategory { }
 
 public enum CarType { }
 
