@@ -233,11 +233,11 @@ public class OuterGarageCanvas : MonoBehaviour
     {
         if (OwnedCars.Length != 0)
         {
-            Carshorter();
+            FilterCarsByClass();
         }
     }
 
-    private void Carshorter()
+    private void FilterCarsByClass()
     {
         foreach (var eachCar in OwnedCars)
         {
