@@ -26,7 +26,7 @@ public class Hud : MonoBehaviour
 
     public Carsinrace[] sortedCars;
 
-    float SpeedFillAmmount;
+    float speedFillAmount;
 
     [SerializeField] CityBossAI BossCar;
     PlayerCar playerCar;
@@ -93,8 +93,7 @@ public class Hud : MonoBehaviour
                     {
                         for (int i = 0; i < carsinrace.Capacity; i++)
                         {
-                            var newcar = new Carsinrace();
-                            carsinrace.Add(newcar);
+                            carsinrace.Add(new Carsinrace());
                         }
                     }
                 }
@@ -140,9 +139,9 @@ public class Hud : MonoBehaviour
             t_Speed.text = speed.ToString("0");
 
             playerMaxSpeed = playerCar.CachePlayerMaxSpeed * 7.2f;
-            SpeedFillAmmount = speed / playerMaxSpeed;
-            i_LeftSpeed.fillAmount = SpeedFillAmmount;
-            i_RightSpeed.fillAmount = SpeedFillAmmount;
+            speedFillAmount = speed / playerMaxSpeed;
+            i_LeftSpeed.fillAmount = speedFillAmount;
+            i_RightSpeed.fillAmount = speedFillAmount;
 
             if (isBossLevel)
             {
