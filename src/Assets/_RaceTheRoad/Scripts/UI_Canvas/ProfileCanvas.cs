@@ -113,11 +113,10 @@ public class ProfileCanvas : MonoBehaviour
         gameDataManager = GameDataManager.instance;
         SetPlayerProfile(gameDataManager.GetPlayerProfileImage());
         float XP = gameDataManager.DataHolder.data.player_profile.xp.current_xp;
-        float XPREward = gameDataManager.DataHolder.data.player_profile.xp.next_xp_reward;
+        float nextXPReward = gameDataManager.DataHolder.data.player_profile.xp.next_xp_reward;
         float PreviousXP = gameDataManager.DataHolder.data.player_profile.xp.previous_xp_reward;
-        txt_numberXP.text = XP.ToString() + "/" + XPREward.ToString();
-        float fillAmount = (XP - PreviousXP)/ (XPREward - PreviousXP);
-        XPBar.fillAmount = fillAmount;
+        txt_numberXP.text = XP.ToString() + "/" + nextXPReward.ToString();
+        XPBar.fillAmount = (XP - PreviousXP)/ (nextXPReward - PreviousXP);
         usernameText.text = gameDataManager.DataHolder.data.username;
 
         txt_Coin.text = gameDataManager.DataHolder.data.currency.coins.ToString();
