@@ -13,9 +13,7 @@ public class SomethingImportantPanel : MonoBehaviour
         {
             PlayerPrefs.SetInt("Saved", 0);
         }
-        int getfirst = PlayerPrefs.GetInt("Saved");
-
-        if (getfirst > 0)
+        if (PlayerPrefs.GetInt("Saved") > 0)
         {
             tapToPlay.SetActive(true);
             raceCadeLogo.SetActive(true);
