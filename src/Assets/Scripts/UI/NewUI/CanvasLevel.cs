@@ -190,7 +190,7 @@ public class CanvasLevel : MonoBehaviour
         }
     }
 
-    public void ScaleUP(RectTransform Scallable)
+    public void ScaleUP(RectTransform scalable)
     {
         for (int i = 0;i < levobjs.Length;++i)
         {
@@ -209,7 +209,7 @@ public class CanvasLevel : MonoBehaviour
 
         }
 
-        Rect = Scallable;
+        Rect = scalable;
 
         Rect.sizeDelta = new Vector2(MaxWidth, height);
         Rect.transform.localScale = Vector3.one * 1.1f;
@@ -218,9 +218,9 @@ public class CanvasLevel : MonoBehaviour
 
     }
 
-    public void ScaleDown(RectTransform Scallable)
+    public void ScaleDown(RectTransform scalable)
     {
-        Rect = Scallable;
+        Rect = scalable;
 
         Rect.sizeDelta = new Vector2(MinWidth, height);
         Rect.transform.localScale = Vector3.one;
