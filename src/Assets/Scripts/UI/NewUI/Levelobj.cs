@@ -40,15 +40,15 @@ public class Levelobj : MonoBehaviour
         txt_lvl.text = leveltext;
 
         StarCounter = 0;
-        foreach (var i in objective)
+        foreach (var item in objective)
         {       
                 
-            i.txt_Objective.text = i.objectiveString;
+            item.txt_Objective.text = item.objectiveString;
 
-            if(i.completed)
+            if(item.completed)
                 StarCounter += 1;
 
-            i.go_star.SetActive(!i.completed);
+            item.go_star.SetActive(!item.completed);
         }
 
         switch (StarCounter)
