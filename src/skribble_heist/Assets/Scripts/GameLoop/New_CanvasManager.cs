@@ -444,9 +444,9 @@ public class New_CanvasManager : MonoBehaviour
         {
             G_CarImage.color = Color.white;
         }
-        foreach (Car Car in currentcarArrey)
+        foreach (Car car in currentcarArrey)
         {
-            Car.SelectedCar=false;
+            car.SelectedCar=false;
         }
         currentcarArrey[i].SelectedCar = true;
 
@@ -466,12 +466,12 @@ public class New_CanvasManager : MonoBehaviour
         G_handeling.fillAmount = DisplayStats(maxHandeling, carStat.handling);
         G_durability.fillAmount = DisplayStats(maxDurability, carStat.maxHealth);
         CarGlowSetter(SelectedCar.carClass);
-        int S_speed = Mathf.RoundToInt(carStat.topSpeed* 7.2f);
-        t_Speed.text = S_speed.ToString();
+        int speed = Mathf.RoundToInt(carStat.topSpeed* 7.2f);
+        t_Speed.text = speed.ToString();
         t_Durability.text = carStat.maxHealth.ToString();
         t_Handeling.text = carStat.handling.ToString();
-        int A_Acc = Mathf.RoundToInt((carStat.accleration) * 7.2f * 2f);
-        t_Acceleration.text = A_Acc.ToString();
+        int acceleration = Mathf.RoundToInt((carStat.accleration) * 7.2f * 2f);
+        t_Acceleration.text = acceleration.ToString();
     }
     private void CarGlowSetter(CarClass carClass)
     {
