@@ -5,7 +5,7 @@ public class ScalingWEBGL : MonoBehaviour
     void Start()
     {
         float desiredAspectRatio = 16f / 9f;
-        float screenWidth = UnityEngine.Screen.width;
+        float screenWidth = Screen.width;
         float screenHeight = Screen.height;
 
         if (screenWidth / desiredAspectRatio > screenHeight)
