@@ -22,7 +22,7 @@ public class CampaignManager : MonoBehaviour
 
     private void Start()
     {
-        ScallingFunction();
+        ScaleItems();
         if (PlayerPrefs.GetInt("TutorialCompleted") == 0)
         {
             shine.SetActive(true);
@@ -36,32 +36,32 @@ public class CampaignManager : MonoBehaviour
     }
     private void Update()
     {
-        ItemCheaker();
-        ScallingFunction();
+        FindCurrentItem();
+        ScaleItems();
     }
-    public void SelectedWorld(string worldstring)
+    public void SelectedWorld(string worldName)
     {
-        WorldType selctedworld;
+        WorldType selectedWorld;
 
-        switch (worldstring.ToUpper())
+        switch (worldName.ToUpper())
         {
             case "DESERT":
-                selctedworld = WorldType.DESERT;
+                selectedWorld = WorldType.DESERT;
                 break;
             case "CITY":
-                selctedworld = WorldType.CITYDAY;
+                selectedWorld = WorldType.CITYDAY;
                 break;
             case "SPACE":
-                selctedworld = WorldType.SPACE;
+                selectedWorld = WorldType.SPACE;
                 break;
             default:
-                selctedworld = WorldType.CITYDAY;
+                selectedWorld = WorldType.CITYDAY;
                 break;
         }
 
         if (New_LevelManager.Instance != null)
         {
-            New_LevelManager.Instance.WorldType = selctedworld;
+            New_LevelManager.Instance.WorldType = selectedWorld;
         }
         else
         {
@@ -69,30 +69,30 @@ public class CampaignManager : MonoBehaviour
         }
     }
 
-    void Scalling(Vector3 scale)
+    void ScaleChild(Vector3 scale)
     {
-        Vector3 OldScale = child.localScale;
-        this.OldScale = Vector3.Lerp(OldScale, scale, SmoothnessFactor);
+        Vector3 currentScale = child.localScale;
+        this.OldScale = Vector3.Lerp(currentScale, scale, SmoothnessFactor);
         child.localScale = this.OldScale;
     }
 
-    void ScallingFunction()
+    void ScaleItems()
     {
         for (int i = 0; i < contentPanel.childCount; i++)
         {
             child = contentPanel.GetChild(i);
             if (i == currentItem)
             {
-                Scalling(MaxSize);
+                ScaleChild(MaxSize);
             }
             else
             {
-                Scalling(MinSize);
+                ScaleChild(MinSize);
             }
         }
     }
 
-    void ItemCheaker()
+    void FindCurrentItem()
     {
         currentItem = Mathf.RoundToInt((0 - contentPanel.localPosition.x) /
                                        (sampleListItem.rect.width + HLG.spacing + SpacingVar));
