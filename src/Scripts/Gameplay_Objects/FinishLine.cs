@@ -17,9 +17,9 @@ public class FinishLine : MonoBehaviour
 
     private RankManager rankManager;
 
-    private GameObject dmgvfx;
+    private GameObject damageVfx;
 
-    bool aitimecalculated = false;
+    bool aiTimeCalculated = false;
 
     bool singletime = true;
 
@@ -51,7 +51,7 @@ public class FinishLine : MonoBehaviour
         mainCamera = FindFirstObjectByType<Camera>();
         gameManager = GameObject.FindGameObjectWithTag("GameManager");
         countdown =  gameManager.GetComponent<Countdown>();
-        dmgvfx = GameObject.FindGameObjectWithTag("DmgVFX");
+        damageVfx = GameObject.FindGameObjectWithTag("DmgVFX");
     }
 
     GameObject LoadPanel(string panelName)
@@ -115,7 +115,7 @@ public class FinishLine : MonoBehaviour
 
     void AiTimeCalculator()
     {
-        if (!aitimecalculated)
+        if (!aiTimeCalculated)
         {
             AICar[] AICars = FindObjectsByType<AICar>(FindObjectsSortMode.None);
 
@@ -134,18 +134,17 @@ public class FinishLine : MonoBehaviour
             {
                 foreach (var item in AiCarList)
                 {
-                    float tt = 0;
-                    RankManager.instance.AddRanking(item.AiProfileName, Rank, false, tt);
+                    RankManager.instance.AddRanking(item.AiProfileName, Rank, false, 0);
                     Rank++;
                 }
                 Debug.Log(AiCarList.Count);
             }
-            aitimecalculated = true;
+            aiTimeCalculated = true;
 
         }
     }
 
-    bool CarCheaker(string name)
+    bool IsCarUnranked(string name)
     {
         foreach (var item in RankManager.instance.ranking)
         {
@@ -206,7 +205,7 @@ public class FinishLine : MonoBehaviour
 
         yield return new WaitForSeconds(1f);
 
-        dmgvfx.SetActive(false);
+        damageVfx.SetActive(false);
         playerCar.GetComponent<PlayerCar>().CurrentCarSpeed = 0f;
 
  
