@@ -129,7 +129,7 @@ public class New_LevelManager : MonoBehaviour
         if (CurrentGameMode == GameModeType.Campaign)
         {
             Debug.Log("Loading Campaign Level...");
-            this.StartCoroutine(this.LoadCampaignLevel(this.Levstring()));
+            this.StartCoroutine(this.LoadCampaignLevel(this.LevelPath()));
         }
         else if (CurrentGameMode == GameModeType.TimeAttack)
         {
@@ -144,11 +144,11 @@ public class New_LevelManager : MonoBehaviour
     }
 
 
-    IEnumerator LoadCampaignLevel(string levlocation)
+    IEnumerator LoadCampaignLevel(string levelLocation)
     {
         AssetReferenceGameObject levelPrefab = null;
 
-        Debug.Log($"Campaign Level to Load: {levlocation}");
+        Debug.Log($"Campaign Level to Load: {levelLocation}");
 
         for (int i = 0; i < ChapterData.Length; i++)
         {
@@ -187,7 +187,7 @@ public class New_LevelManager : MonoBehaviour
 
 
 
-    IEnumerator LoadLevel(string levlocation)
+    IEnumerator LoadLevel(string levelLocation)
     {
         for (int i = 0; i < ChapterData.Length; i++)
         {
@@ -201,7 +201,7 @@ public class New_LevelManager : MonoBehaviour
         StopCoroutine("LoadLevel");
     }
 
-    public string Levstring()
+    public string LevelPath()
     {
         LoadLevelObjective();
         return "Level Prefabs/"+ WorldType.ToString().ToLower() + "/Level" + levelToLoad.ToString();
@@ -265,12 +265,12 @@ public class New_LevelManager : MonoBehaviour
     // Level Server Request Handling...
 
     IEnumerator LevelServerReq() {
-        WebReqHandler<LevelServer_Req, LevelServer_Req> Req = new WebReqHandler<LevelServer_Req, LevelServer_Req>();
-        Req.HasAuth = true;
-        string Link= GameDataManager.instance.Link.Link_PlayerProgress()+ GameDataManager.instance.DataHolder.data.user_progress_id;
-        StartCoroutine(Req.GetReq(levelServer_Req, levelServer_Req,Link));
-        yield return new WaitUntil(() => Req.condition);
-        levelServer_Req = Req.Output;
+        WebReqHandler<LevelServer_Req, LevelServer_Req> request = new WebReqHandler<LevelServer_Req, LevelServer_Req>();
+        request.HasAuth = true;
+        string link= GameDataManager.instance.Link.Link_PlayerProgress()+ GameDataManager.instance.DataHolder.data.user_progress_id;
+        StartCoroutine(request.GetReq(levelServer_Req, levelServer_Req,link));
+        yield return new WaitUntil(() => request.condition);
+        levelServer_Req = request.Output;
         
         if (levelServer_Req.data == null || levelServer_Req.data.unlocked_levels == null) {
             Debug.LogError("Server response is missing expected data.");
@@ -286,8 +286,7 @@ public class New_LevelManager : MonoBehaviour
             return;
         }
 
-        int t = levelServer_Req.data.unlocked_levels.Length;
-        for (int i = 0; i < t; i++) {
+        for (int i = 0; i < levelServer_Req.data.unlocked_levels.Length; i++) {
             LevelSetter(i); 
         }
     }
@@ -569,14 +568,14 @@ public class New_LevelManager : MonoBehaviour
     {
         PlayerCar player = FindObjectOfType<PlayerCar>();
 
-        Countdown Timer = FindObjectOfType<Countdown>();
+        Countdown timer = FindObjectOfType<Countdown>();
 
-        Hud PosReciever = FindObjectOfType<Hud>();
+        Hud hud = FindObjectOfType<Hud>();
 
 
         CurrentLevelData.PlayerDetails.PowerUpsUsed = player.powerupCounter;
-        CurrentLevelData.PlayerDetails.Time = Timer.GetCurrentTime();
-        CurrentLevelData.PlayerDetails.Position = PosReciever.GetPlayerPos();
+        CurrentLevelData.PlayerDetails.Time = timer.GetCurrentTime();
+        CurrentLevelData.PlayerDetails.Position = hud.GetPlayerPos();
 
 
         DataCompare();
