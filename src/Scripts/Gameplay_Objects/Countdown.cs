@@ -83,11 +83,10 @@ public class Countdown : MonoBehaviour
 
             if (isTimerRunning)
             {
-                float currentTime = passedTime;
                 if (isTimerDisplay)
                 {
-                    int minutes = Mathf.FloorToInt(currentTime / 60);
-                    int seconds = Mathf.FloorToInt(currentTime % 60);
+                    int minutes = Mathf.FloorToInt(passedTime / 60);
+                    int seconds = Mathf.FloorToInt(passedTime % 60);
                     timerText.text = string.Format("{0:00}:{1:00}", minutes, seconds);
                 }
             }

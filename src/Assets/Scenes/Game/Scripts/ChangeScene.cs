@@ -6,7 +6,7 @@ using UnityEngine.Video;
 public class ChangeScene : MonoBehaviour
 {
     [SerializeField] private VideoPlayer videoplayer;
-    Coroutine Coroutine;
+    Coroutine loadSceneCoroutine;
 
     void Start()
     {
@@ -20,7 +20,7 @@ public class ChangeScene : MonoBehaviour
             videoplayer.Play();
         }
 
-        Coroutine = StartCoroutine(LoadScene());
+        loadSceneCoroutine = StartCoroutine(LoadScene());
     }
 
     private IEnumerator LoadScene()
@@ -29,6 +29,6 @@ public class ChangeScene : MonoBehaviour
         yield return new WaitUntil(() => !videoplayer.isPlaying);
         yield return new WaitForSeconds(1);
         SceneManager.LoadSceneAsync(SceneManager.GetActiveScene().buildIndex + 1);
-        StopCoroutine(Coroutine);
+        StopCoroutine(loadSceneCoroutine);
     }
 }
