@@ -123,7 +123,7 @@ public class LevelGenerator : MonoBehaviour
     #region Health Pickup
 
     private float PositionX;
-    private bool T;
+    private bool allStaticObstaclesPlaced;
 
     [Header("Health Pickup")]
     [SerializeField] private GameObject ambulance;
@@ -283,7 +283,7 @@ public class LevelGenerator : MonoBehaviour
         {
             PositionX = StaticObs.MinSpawnRange;
             finishLinePosition = FindObjectOfType<FinishLine>().transform.position;
-                            while (T==false)
+                            while (allStaticObstaclesPlaced==false)
             {
                             TakeStaticObjFromList();
             }
@@ -326,7 +326,7 @@ public class LevelGenerator : MonoBehaviour
         }
         if (c==0)
         {
-            T = true;
+            allStaticObstaclesPlaced = true;
         }
     }
     private void GenerateObstaclesOnBulk (LaneType laneType, int SpawningObstacleCount)
@@ -609,7 +609,7 @@ public class LevelGenerator : MonoBehaviour
 
     private void DeleteStaticObstacles()
     {
-        T = false;
+        allStaticObstaclesPlaced = false;
         PositionX = StaticObs.MinSpawnRange;
         if (staticLists==null)
         {
