@@ -339,10 +339,10 @@ public class LevelGenerator : MonoBehaviour
                 int randomLaneIndex = Mathf.FloorToInt(Random.Range(0, 4));
                 switch (randomLaneIndex)
                 {
-                    case 0: transform = StaticObjectInstentiating(0); break;
-                    case 1: transform = StaticObjectInstentiating(1); break;
-                    case 2: transform = StaticObjectInstentiating(2); break;
-                    case 3: transform = StaticObjectInstentiating(3); break;
+                    case 0: transform = StaticObjectInstantiating(0); break;
+                    case 1: transform = StaticObjectInstantiating(1); break;
+                    case 2: transform = StaticObjectInstantiating(2); break;
+                    case 3: transform = StaticObjectInstantiating(3); break;
                 }
                 if (transform!=null)
                 {
@@ -359,12 +359,12 @@ public class LevelGenerator : MonoBehaviour
                 int randomLaneIndex = Mathf.FloorToInt(Random.Range(0, 6));
                 switch (randomLaneIndex)
                 {
-                    case 0: transform = StaticObjectInstentiating(0, Lane2); transform1 = StaticObjectInstentiating(1, Lane2); break;
-                    case 1: transform = StaticObjectInstentiating(1, Lane2); transform1 = StaticObjectInstentiating(0, Lane2); break;
-                    case 2: transform = StaticObjectInstentiating(1, Lane0); transform1 = StaticObjectInstentiating(2, Lane3); break;
-                    case 3: transform = StaticObjectInstentiating(2, Lane3); transform1 = StaticObjectInstentiating(1, Lane0); break;
-                    case 4: transform = StaticObjectInstentiating(2, Lane1); transform1 = StaticObjectInstentiating(3, Lane1); break;
-                    case 5: transform = StaticObjectInstentiating(3, Lane1); transform1 = StaticObjectInstentiating(2, Lane1); break;
+                    case 0: transform = StaticObjectInstantiating(0, Lane2); transform1 = StaticObjectInstantiating(1, Lane2); break;
+                    case 1: transform = StaticObjectInstantiating(1, Lane2); transform1 = StaticObjectInstantiating(0, Lane2); break;
+                    case 2: transform = StaticObjectInstantiating(1, Lane0); transform1 = StaticObjectInstantiating(2, Lane3); break;
+                    case 3: transform = StaticObjectInstantiating(2, Lane3); transform1 = StaticObjectInstantiating(1, Lane0); break;
+                    case 4: transform = StaticObjectInstantiating(2, Lane1); transform1 = StaticObjectInstantiating(3, Lane1); break;
+                    case 5: transform = StaticObjectInstantiating(3, Lane1); transform1 = StaticObjectInstantiating(2, Lane1); break;
                 }
                 if (transform != null && transform1 != null)
                 {
@@ -382,8 +382,8 @@ public class LevelGenerator : MonoBehaviour
                 int randomLaneIndex = Mathf.FloorToInt(Random.Range(0, 2));
                 switch (randomLaneIndex)
                 {
-                    case 0: transform = StaticObjectInstentiating(0, Lane3); transform1 = StaticObjectInstentiating(1, Lane3); transform2 = StaticObjectInstentiating(2, Lane3); break;
-                    case 1: transform = StaticObjectInstentiating(1, Lane0); transform1 = StaticObjectInstentiating(2, Lane0); transform2 = StaticObjectInstentiating(3, Lane0); break;
+                    case 0: transform = StaticObjectInstantiating(0, Lane3); transform1 = StaticObjectInstantiating(1, Lane3); transform2 = StaticObjectInstantiating(2, Lane3); break;
+                    case 1: transform = StaticObjectInstantiating(1, Lane0); transform1 = StaticObjectInstantiating(2, Lane0); transform2 = StaticObjectInstantiating(3, Lane0); break;
                 }
                 if (transform != null && transform1 != null && transform2 != null)
                 {
@@ -399,7 +399,7 @@ public class LevelGenerator : MonoBehaviour
             }
         }
     }
-    Transform StaticObjectInstentiating(int spawn)
+    Transform StaticObjectInstantiating(int spawn)
     {
         Lane lane = FindObjectOfType<Lane>();
         float obstacleSpawnPosition = lane.laneposition[spawn].transform.position.y;
@@ -438,7 +438,7 @@ public class LevelGenerator : MonoBehaviour
         }
         return StaticObstacleLaneDecider(spawn);
     }
-    private Transform StaticObjectInstentiating (int spawn, string Tag)
+    private Transform StaticObjectInstantiating (int spawn, string Tag)
     {
         int randomIndex = Random.Range(0, StaticObstacles.Length);
         Lane lane = FindAnyObjectByType<Lane>();
