@@ -331,7 +331,7 @@ public class LevelGenerator : MonoBehaviour
     }
     private void GenerateObstaclesOnBulk (LaneType laneType, int SpawningObstacleCount)
     {
-        Transform transform = null, transform1 =null, transform2 = null;
+        Transform firstObstacle = null, secondObstacle =null, thirdObstacle = null;
         for (int i = 0; i < SpawningObstacleCount; i++)
         {
             if (laneType == LaneType.ONE)
@@ -339,17 +339,17 @@ public class LevelGenerator : MonoBehaviour
                 int randomLaneIndex = Mathf.FloorToInt(Random.Range(0, 4));
                 switch (randomLaneIndex)
                 {
-                    case 0: transform = StaticObjectInstantiating(0); break;
-                    case 1: transform = StaticObjectInstantiating(1); break;
-                    case 2: transform = StaticObjectInstantiating(2); break;
-                    case 3: transform = StaticObjectInstantiating(3); break;
+                    case 0: firstObstacle = StaticObjectInstantiating(0); break;
+                    case 1: firstObstacle = StaticObjectInstantiating(1); break;
+                    case 2: firstObstacle = StaticObjectInstantiating(2); break;
+                    case 3: firstObstacle = StaticObjectInstantiating(3); break;
                 }
-                if (transform!=null)
+                if (firstObstacle!=null)
                 {
                     var p = new GameObject().transform;
-                    p.position = transform.position;
+                    p.position = firstObstacle.position;
                     p.transform.SetParent(generatedObjectsParent.transform);
-                    transform.transform.SetParent(p);
+                    firstObstacle.transform.SetParent(p);
                     StaticList staticList = new StaticList { Obj = p };
                     staticLists.Add(staticList);
                 }
@@ -359,20 +359,20 @@ public class LevelGenerator : MonoBehaviour
                 int randomLaneIndex = Mathf.FloorToInt(Random.Range(0, 6));
                 switch (randomLaneIndex)
                 {
-                    case 0: transform = StaticObjectInstantiating(0, Lane2); transform1 = StaticObjectInstantiating(1, Lane2); break;
-                    case 1: transform = StaticObjectInstantiating(1, Lane2); transform1 = StaticObjectInstantiating(0, Lane2); break;
-                    case 2: transform = StaticObjectInstantiating(1, Lane0); transform1 = StaticObjectInstantiating(2, Lane3); break;
-                    case 3: transform = StaticObjectInstantiating(2, Lane3); transform1 = StaticObjectInstantiating(1, Lane0); break;
-                    case 4: transform = StaticObjectInstantiating(2, Lane1); transform1 = StaticObjectInstantiating(3, Lane1); break;
-                    case 5: transform = StaticObjectInstantiating(3, Lane1); transform1 = StaticObjectInstantiating(2, Lane1); break;
+                    case 0: firstObstacle = StaticObjectInstantiating(0, Lane2); secondObstacle = StaticObjectInstantiating(1, Lane2); break;
+                    case 1: firstObstacle = StaticObjectInstantiating(1, Lane2); secondObstacle = StaticObjectInstantiating(0, Lane2); break;
+                    case 2: firstObstacle = StaticObjectInstantiating(1, Lane0); secondObstacle = StaticObjectInstantiating(2, Lane3); break;
+                    case 3: firstObstacle = StaticObjectInstantiating(2, Lane3); secondObstacle = StaticObjectInstantiating(1, Lane0); break;
+                    case 4: firstObstacle = StaticObjectInstantiating(2, Lane1); secondObstacle = StaticObjectInstantiating(3, Lane1); break;
+                    case 5: firstObstacle = StaticObjectInstantiating(3, Lane1); secondObstacle = StaticObjectInstantiating(2, Lane1); break;
                 }
-                if (transform != null && transform1 != null)
+                if (firstObstacle != null && secondObstacle != null)
                 {
                     var p = new GameObject().transform;
-                    p.position = transform1.position;
+                    p.position = secondObstacle.position;
                     p.transform.SetParent(generatedObjectsParent.transform);
-                    transform.transform.SetParent(p);
-                    transform1.transform.SetParent(p);
+                    firstObstacle.transform.SetParent(p);
+                    secondObstacle.transform.SetParent(p);
                     StaticList staticList = new StaticList { Obj = p };
                     staticLists.Add(staticList);
                 }
@@ -382,17 +382,17 @@ public class LevelGenerator : MonoBehaviour
                 int randomLaneIndex = Mathf.FloorToInt(Random.Range(0, 2));
                 switch (randomLaneIndex)
                 {
-                    case 0: transform = StaticObjectInstantiating(0, Lane3); transform1 = StaticObjectInstantiating(1, Lane3); transform2 = StaticObjectInstantiating(2, Lane3); break;
-                    case 1: transform = StaticObjectInstantiating(1, Lane0); transform1 = StaticObjectInstantiating(2, Lane0); transform2 = StaticObjectInstantiating(3, Lane0); break;
+                    case 0: firstObstacle = StaticObjectInstantiating(0, Lane3); secondObstacle = StaticObjectInstantiating(1, Lane3); thirdObstacle = StaticObjectInstantiating(2, Lane3); break;
+                    case 1: firstObstacle = StaticObjectInstantiating(1, Lane0); secondObstacle = StaticObjectInstantiating(2, Lane0); thirdObstacle = StaticObjectInstantiating(3, Lane0); break;
                 }
-                if (transform != null && transform1 != null && transform2 != null)
+                if (firstObstacle != null && secondObstacle != null && thirdObstacle != null)
                 {
                     var p = new GameObject().transform;
-                    p.position = transform1.position;
+                    p.position = secondObstacle.position;
                     p.transform.SetParent(generatedObjectsParent.transform);
-                    transform.transform.SetParent(p);
-                    transform1.transform.SetParent(p);
-                    transform2.transform.SetParent(p);
+                    firstObstacle.transform.SetParent(p);
+                    secondObstacle.transform.SetParent(p);
+                    thirdObstacle.transform.SetParent(p);
                     StaticList staticList = new StaticList { Obj = p };
                     staticLists.Add(staticList);
                 }
