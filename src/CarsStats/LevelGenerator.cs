@@ -336,7 +336,7 @@ public class LevelGenerator : MonoBehaviour
         {
             if (laneType == LaneType.ONE)
             {
-                int randomLaneIndex = Mathf.FloorToInt(Random.Range(0, 4));
+                int randomLaneIndex = Random.Range(0, 4);
                 switch (randomLaneIndex)
                 {
                     case 0: firstObstacle = StaticObjectInstantiating(0); break;
@@ -356,7 +356,7 @@ public class LevelGenerator : MonoBehaviour
             }
             if (laneType == LaneType.TWO)
             {
-                int randomLaneIndex = Mathf.FloorToInt(Random.Range(0, 6));
+                int randomLaneIndex = Random.Range(0, 6);
                 switch (randomLaneIndex)
                 {
                     case 0: firstObstacle = StaticObjectInstantiating(0, Lane2); secondObstacle = StaticObjectInstantiating(1, Lane2); break;
@@ -379,7 +379,7 @@ public class LevelGenerator : MonoBehaviour
             }
             if (laneType == LaneType.THREE)
             {
-                int randomLaneIndex = Mathf.FloorToInt(Random.Range(0, 2));
+                int randomLaneIndex = Random.Range(0, 2);
                 switch (randomLaneIndex)
                 {
                     case 0: firstObstacle = StaticObjectInstantiating(0, Lane3); secondObstacle = StaticObjectInstantiating(1, Lane3); thirdObstacle = StaticObjectInstantiating(2, Lane3); break;
