@@ -23,10 +23,9 @@ public class SunController : MonoBehaviour
     {
         if (countdown.isCountDownComplete) // Only move when countdown is complete
         {
-            Vector3 sourcePosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
             Vector3 destination = new Vector3(targetX, transform.position.y, transform.position.z);
             float step = Time.deltaTime * speed; // Using World Space Units as steps
-            transform.position = Vector3.MoveTowards(sourcePosition, destination, step);
+            transform.position = Vector3.MoveTowards(transform.position, destination, step);
         }
     }
 }
