@@ -123,7 +123,7 @@ public class LevelGenerator : MonoBehaviour
     #region Health Pickup
 
     private float PositionX;
-    private bool T;
+    private bool allStaticObstaclesPlaced;
 
     [Header("Health Pickup")]
     [SerializeField] private GameObject ambulance;
@@ -283,7 +283,7 @@ public class LevelGenerator : MonoBehaviour
         {
             PositionX = StaticObs.MinSpawnRange;
             finishLinePosition = FindObjectOfType<FinishLine>().transform.position;
-                            while (T==false)
+                            while (allStaticObstaclesPlaced==false)
             {
                             TakeStaticObjFromList();
             }
@@ -326,80 +326,80 @@ public class LevelGenerator : MonoBehaviour
         }
         if (c==0)
         {
-            T = true;
+            allStaticObstaclesPlaced = true;
         }
     }
     private void GenerateObstaclesOnBulk (LaneType laneType, int SpawningObstacleCount)
     {
-        Transform transform = null, transform1 =null, transform2 = null;
+        Transform firstObstacle = null, secondObstacle =null, thirdObstacle = null;
         for (int i = 0; i < SpawningObstacleCount; i++)
         {
             if (laneType == LaneType.ONE)
             {
-                int randomLaneIndex = Mathf.FloorToInt(Random.Range(0, 4));
+                int randomLaneIndex = Random.Range(0, 4);
                 switch (randomLaneIndex)
                 {
-                    case 0: transform = StaticObjectInstentiating(0); break;
-                    case 1: transform = StaticObjectInstentiating(1); break;
-                    case 2: transform = StaticObjectInstentiating(2); break;
-                    case 3: transform = StaticObjectInstentiating(3); break;
+                    case 0: firstObstacle = StaticObjectInstantiating(0); break;
+                    case 1: firstObstacle = StaticObjectInstantiating(1); break;
+                    case 2: firstObstacle = StaticObjectInstantiating(2); break;
+                    case 3: firstObstacle = StaticObjectInstantiating(3); break;
                 }
-                if (transform!=null)
+                if (firstObstacle!=null)
                 {
                     var p = new GameObject().transform;
-                    p.position = transform.position;
+                    p.position = firstObstacle.position;
                     p.transform.SetParent(generatedObjectsParent.transform);
-                    transform.transform.SetParent(p);
+                    firstObstacle.transform.SetParent(p);
                     StaticList staticList = new StaticList { Obj = p };
                     staticLists.Add(staticList);
                 }
             }
             if (laneType == LaneType.TWO)
             {
-                int randomLaneIndex = Mathf.FloorToInt(Random.Range(0, 6));
+                int randomLaneIndex = Random.Range(0, 6);
                 switch (randomLaneIndex)
                 {
-                    case 0: transform = StaticObjectInstentiating(0, Lane2); transform1 = StaticObjectInstentiating(1, Lane2); break;
-                    case 1: transform = StaticObjectInstentiating(1, Lane2); transform1 = StaticObjectInstentiating(0, Lane2); break;
-                    case 2: transform = StaticObjectInstentiating(1, Lane0); transform1 = StaticObjectInstentiating(2, Lane3); break;
-                    case 3: transform = StaticObjectInstentiating(2, Lane3); transform1 = StaticObjectInstentiating(1, Lane0); break;
-                    case 4: transform = StaticObjectInstentiating(2, Lane1); transform1 = StaticObjectInstentiating(3, Lane1); break;
-                    case 5: transform = StaticObjectInstentiating(3, Lane1); transform1 = StaticObjectInstentiating(2, Lane1); break;
+                    case 0: firstObstacle = StaticObjectInstantiating(0, Lane2); secondObstacle = StaticObjectInstantiating(1, Lane2); break;
+                    case 1: firstObstacle = StaticObjectInstantiating(1, Lane2); secondObstacle = StaticObjectInstantiating(0, Lane2); break;
+                    case 2: firstObstacle = StaticObjectInstantiating(1, Lane0); secondObstacle = StaticObjectInstantiating(2, Lane3); break;
+                    case 3: firstObstacle = StaticObjectInstantiating(2, Lane3); secondObstacle = StaticObjectInstantiating(1, Lane0); break;
+                    case 4: firstObstacle = StaticObjectInstantiating(2, Lane1); secondObstacle = StaticObjectInstantiating(3, Lane1); break;
+                    case 5: firstObstacle = StaticObjectInstantiating(3, Lane1); secondObstacle = StaticObjectInstantiating(2, Lane1); break;
                 }
-                if (transform != null && transform1 != null)
+                if (firstObstacle != null && secondObstacle != null)
                 {
                     var p = new GameObject().transform;
-                    p.position = transform1.position;
+                    p.position = secondObstacle.position;
                     p.transform.SetParent(generatedObjectsParent.transform);
-                    transform.transform.SetParent(p);
-                    transform1.transform.SetParent(p);
+                    firstObstacle.transform.SetParent(p);
+                    secondObstacle.transform.SetParent(p);
                     StaticList staticList = new StaticList { Obj = p };
                     staticLists.Add(staticList);
                 }
             }
             if (laneType == LaneType.THREE)
             {
-                int randomLaneIndex = Mathf.FloorToInt(Random.Range(0, 2));
+                int randomLaneIndex = Random.Range(0, 2);
                 switch (randomLaneIndex)
                 {
-                    case 0: transform = StaticObjectInstentiating(0, Lane3); transform1 = StaticObjectInstentiating(1, Lane3); transform2 = StaticObjectInstentiating(2, Lane3); break;
-                    case 1: transform = StaticObjectInstentiating(1, Lane0); transform1 = StaticObjectInstentiating(2, Lane0); transform2 = StaticObjectInstentiating(3, Lane0); break;
+                    case 0: firstObstacle = StaticObjectInstantiating(0, Lane3); secondObstacle = StaticObjectInstantiating(1, Lane3); thirdObstacle = StaticObjectInstantiating(2, Lane3); break;
+                    case 1: firstObstacle = StaticObjectInstantiating(1, Lane0); secondObstacle = StaticObjectInstantiating(2, Lane0); thirdObstacle = StaticObjectInstantiating(3, Lane0); break;
                 }
-                if (transform != null && transform1 != null && transform2 != null)
+                if (firstObstacle != null && secondObstacle != null && thirdObstacle != null)
                 {
                     var p = new GameObject().transform;
-                    p.position = transform1.position;
+                    p.position = secondObstacle.position;
                     p.transform.SetParent(generatedObjectsParent.transform);
-                    transform.transform.SetParent(p);
-                    transform1.transform.SetParent(p);
-                    transform2.transform.SetParent(p);
+                    firstObstacle.transform.SetParent(p);
+                    secondObstacle.transform.SetParent(p);
+                    thirdObstacle.transform.SetParent(p);
                     StaticList staticList = new StaticList { Obj = p };
                     staticLists.Add(staticList);
                 }
             }
         }
     }
-    Transform StaticObjectInstentiating(int spawn)
+    Transform StaticObjectInstantiating(int spawn)
     {
         Lane lane = FindObjectOfType<Lane>();
         float obstacleSpawnPosition = lane.laneposition[spawn].transform.position.y;
@@ -438,7 +438,7 @@ public class LevelGenerator : MonoBehaviour
         }
         return StaticObstacleLaneDecider(spawn);
     }
-    private Transform StaticObjectInstentiating (int spawn, string Tag)
+    private Transform StaticObjectInstantiating (int spawn, string Tag)
     {
         int randomIndex = Random.Range(0, StaticObstacles.Length);
         Lane lane = FindAnyObjectByType<Lane>();
@@ -609,7 +609,7 @@ public class LevelGenerator : MonoBehaviour
 
     private void DeleteStaticObstacles()
     {
-        T = false;
+        allStaticObstaclesPlaced = false;
         PositionX = StaticObs.MinSpawnRange;
         if (staticLists==null)
         {
