@@ -209,9 +209,7 @@ public partial class DesertBossAI : BossAIBase
 
         if (hit)
         {
-            string hitTag = hit.collider.tag;
-
-            switch (hitTag)
+            switch (hit.collider.tag)
             { 
                 case "NPC":
                 case "RoadBlock":
@@ -347,7 +345,7 @@ public partial class DesertBossAI : BossAIBase
     private void DropSpikes()
     {
         backSpike.SetActive(false);//disable spike drop image
-        GameObject spikeGameObject = Instantiate(glowSpike, t_SpikeSpawnPoint.position, t_SpikeSpawnPoint.rotation);
+        Instantiate(glowSpike, t_SpikeSpawnPoint.position, t_SpikeSpawnPoint.rotation);
         Invoke(nameof(RefreshSpike),3);
         refreshSpike.SetActive(false);
 

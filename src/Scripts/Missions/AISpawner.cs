@@ -35,10 +35,7 @@ public class AISpawner : MonoBehaviour
         yield return loadOp;
         if (loadOp.Status == AsyncOperationStatus.Succeeded)
         {
-             GameObject LoadedPrefab = loadOp.Result;
-
-
-            LoadedCar = Instantiate(LoadedPrefab, spawnPoint.position, Quaternion.identity);
+            LoadedCar = Instantiate(loadOp.Result, spawnPoint.position, Quaternion.identity);
 
             AssignStats();
         }

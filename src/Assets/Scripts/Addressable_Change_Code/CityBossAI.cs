@@ -115,7 +115,7 @@ public class CityBossAI : BossAIBase
         if (bossState == BossState.Dead) BossBarStatus = false;
         if (BossBarStatus)
         {
-            HealthBarFillAmmount = (float)(currentHealth / maxHealth);
+            HealthBarFillAmmount = currentHealth / maxHealth;
             BarSlider.fillAmount = HealthBarFillAmmount;
         }
         BossBarParent.SetActive(BossBarStatus);

@@ -25,11 +25,9 @@ public class RhinoObstacle : MonoBehaviour
             if (carTransform != null)
             {
                 Vector3 direction = new Vector3(carTransform.position.x - transform.position.x, 0, 0);
-                Vector3 end = carTransform.position;
-
                 //Push the car back
                 Vector3 start = carTransform.position;
-                Vector3 pushedPosition = end + (direction * pushDistance);
+                Vector3 pushedPosition = start + (direction * pushDistance);
 
                 float duration = 1f; // Duration of the push animation
                 float elapsedTime = 0f;
