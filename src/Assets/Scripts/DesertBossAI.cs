@@ -59,7 +59,7 @@ public partial class DesertBossAI : BossAIBase
     [SerializeField] private Vector3 Playerpos;
     [SerializeField] private GameObject g_Rocket;
     [SerializeField] private Transform t_RocketSpawnPoint;
-    private float attakingTimerDelayUpdate;
+    private float attackTimer;
     [SerializeField] private float fireDelay = 0.5f;
     [SerializeField] private float ClockLaneChange;
     [SerializeField] private float MaxLaneChangeDelay = 10f;
@@ -143,7 +143,7 @@ public partial class DesertBossAI : BossAIBase
         BossBarParent.SetActive(BossBarStatus);
         if (bossState == DesertBossState.Dead) return;
 
-        HealthCheaker();
+        CheckHealth();
         BossStateManager();
         RayTracingCode();
         CarMovement();
@@ -289,11 +289,11 @@ public partial class DesertBossAI : BossAIBase
         {
             if (AttackMode_1)
             {
-                attakingTimerDelayUpdate += Time.deltaTime;
+                attackTimer += Time.deltaTime;
 
-                if (attakingTimerDelayUpdate > MaxAttackTimerDelay)
+                if (attackTimer > MaxAttackTimerDelay)
                 {
-                    attakingTimerDelayUpdate = 0;
+                    attackTimer = 0;
                     FireRocketType1();
                 }
             }
@@ -401,7 +401,7 @@ public partial class DesertBossAI : BossAIBase
                 break;
         }
     }      
-    private void HealthCheaker()
+    private void CheckHealth()
     {
         if (currentHealth <= 0)
         {

@@ -48,7 +48,7 @@ public class CityBossAI : BossAIBase
     [SerializeField] private Vector3 Playerpos;
     [SerializeField] private GameObject g_Bullet;
     [SerializeField] private Transform t_BulletSpawnPoint;
-    private float attakingTimerDelayUpdate = 0;
+    private float attackTimer = 0;
     [SerializeField] float MaxAttackTimerDelay = 3;
     [SerializeField] float MaxLaneChangeDelay = 10;
     [SerializeField] private float ClockLaneChange;
@@ -119,7 +119,7 @@ public class CityBossAI : BossAIBase
             BarSlider.fillAmount = HealthBarFillAmmount;
         }
         BossBarParent.SetActive(BossBarStatus);
-        HealthCheaker();
+        CheckHealth();
         TailLight();
         BossStateManager();
         RayTracingCode();
@@ -181,7 +181,7 @@ public class CityBossAI : BossAIBase
         currentmoveSpeed = 0;
     }
 
-    void HealthCheaker()
+    void CheckHealth()
     {
         if (currentHealth <= 0)
         {
@@ -195,10 +195,10 @@ public class CityBossAI : BossAIBase
         {
             if (AttackMode_1)
             {
-                attakingTimerDelayUpdate += Time.deltaTime;
-                if (attakingTimerDelayUpdate > MaxAttackTimerDelay)
+                attackTimer += Time.deltaTime;
+                if (attackTimer > MaxAttackTimerDelay)
                 {
-                    attakingTimerDelayUpdate = 0;
+                    attackTimer = 0;
                     FireBulletType1();
                 }
             }

@@ -33,7 +33,7 @@ public class DesertGameEndAnimation : MonoBehaviour
         AcidDamage acidDamage = GetComponentInChildren<AcidDamage>();
         if (acidDamage != null)
         {
-            LevelTypeMagement(acidDamage);
+            LevelTypeManagement(acidDamage);
         }
         playerCar = GameObject.FindGameObjectWithTag("Player");
         animator = GetComponent<Animator>();
@@ -46,7 +46,7 @@ public class DesertGameEndAnimation : MonoBehaviour
         Invoke("EnableCollider", 4f);
     }
 
-    private void LevelTypeMagement(AcidDamage acidDamage)
+    private void LevelTypeManagement(AcidDamage acidDamage)
     {
         switch (levelType)
         {
