@@ -154,14 +154,14 @@ public class NewSupermanCollision : MonoBehaviour
         if (_player != null)
         {
             // Find the closest lane Y position
-            float closestLaneY = float.PositiveInfinity;
+            float closestDistance = float.PositiveInfinity;
             Transform closestLane = null;
             foreach (Transform lane in lanePositions)
             {
                 float distance = Mathf.Abs(lane.position.y - _player.transform.position.y);
-                if (distance < closestLaneY)
+                if (distance < closestDistance)
                 {
-                    closestLaneY = distance;
+                    closestDistance = distance;
                     closestLane = lane;
                 }
             }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class Bomb : MonoBehaviour
 {
-    private static readonly int Explode1 = Animator.StringToHash("Explode");
+    private static readonly int ExplodeTrigger = Animator.StringToHash("Explode");
 
     private AICar aiCar;
     private PlayerCar playerCar;
@@ -70,7 +70,7 @@ public class Bomb : MonoBehaviour
 
     void Explode()
     {
-        animator.SetTrigger(Explode1);
+        animator.SetTrigger(ExplodeTrigger);
         bombCollider.enabled = false;
         audioSource.clip = explosionSound;
         audioSource.Play();
