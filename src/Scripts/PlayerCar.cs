@@ -901,9 +901,9 @@ public class PlayerCar : NetworkBehaviour
         isInvulnerable = true;
         shieldPrefab.SetActive(true);
         boxCollider.isTrigger = true;//shield will disable carcollision 
-        StartCoroutine(ux());
+        StartCoroutine(ShieldTimer());
     }
-    IEnumerator ux()
+    IEnumerator ShieldTimer()
     {
         hasPowerUp = false;
         yield return new WaitForSeconds(5f);   //a small delay so that it doesn percieve cars collision

@@ -818,9 +818,9 @@ public class AICar : MonoBehaviour
         isInvulnerable = true;
         shieldPrefab.SetActive(true);
         boxCollider.isTrigger = true;
-       StartCoroutine(ts());
+       StartCoroutine(ShieldTimer());
     }
-    IEnumerator ts() 
+    IEnumerator ShieldTimer() 
     {
         hasPowerUp = false;
         yield return new WaitForSeconds(5);
