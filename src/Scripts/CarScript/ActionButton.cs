@@ -17,7 +17,7 @@ public class ActionButton : Button
         }
         base.OnPointerDown(eventData);
 
-       anim = anim=GetComponent<Animator>();
+       anim = GetComponent<Animator>();
        anim.SetBool("Clicked", true);
 
 

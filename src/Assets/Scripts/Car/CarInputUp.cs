@@ -11,7 +11,7 @@ public class CarInputUp : Button
 
         base.OnPointerDown(eventData);
 
-        anim = anim = GetComponent<Animator>();
+        anim = GetComponent<Animator>();
         anim.SetBool("Clicked", true);
 
         playerCar.GetComponent<PlayerCar>().MoveCarUpPressed();
