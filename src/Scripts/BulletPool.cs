@@ -23,7 +23,7 @@ public class BulletPool : MonoBehaviour
         bulletPool = new List<GameObject>();
         for (int i = 0; i < initialPoolSize; i++)
         {
-            GameObject bullet = Instantiate(bulletPrefab, transform.position, transform.transform.rotation);
+            GameObject bullet = Instantiate(bulletPrefab, transform.position, transform.rotation);
             bullet.SetActive(false); // Deactivate the bullet by default
             bulletPool.Add(bullet);
         }

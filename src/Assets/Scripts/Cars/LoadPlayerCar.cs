@@ -10,6 +10,6 @@ public class LoadPlayerCar : MonoBehaviour
     void Start()
     {
         int selectCar = PlayerPrefs.GetInt("selectedCar"); 
-        GameObject prefab = Instantiate(carPrefabs[selectCar], spawnPoint.position, Quaternion.identity);
+        Instantiate(carPrefabs[selectCar], spawnPoint.position, Quaternion.identity);
     }
 }
