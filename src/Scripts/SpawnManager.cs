@@ -156,7 +156,7 @@ public class SpawnManager : MonoBehaviour
         }
     }
 
-    public Carstat Car(CarName carName, CarLevel level)
+    public Carstat GetCarStat(CarName carName, CarLevel level)
     {
         foreach (Car car in Cars)
         {
@@ -184,7 +184,7 @@ public class SpawnManager : MonoBehaviour
         return null;
     }
 
-    public AssetReference GetAddrasableAi(CarName carName)
+    public AssetReference GetAddressableAi(CarName carName)
     {
         foreach (Car car in Cars)
         {

@@ -76,10 +76,10 @@ public class CarTests : EngineTest
         LogIn();
         WaitFor(() => spawn.CarDataLoaded);
 
-        var viper = spawn.Car((CarName)3, (CarLevel)2);
+        var viper = spawn.GetCarStat((CarName)3, (CarLevel)2);
         Assert.Equal((20f, 62f, 3f, 600f), (viper.topSpeed, viper.maxHealth, viper.accleration, viper.PriceToUpgrade));
-        Assert.Equal(27f, spawn.Car((CarName)5, (CarLevel)5).topSpeed);
-        Assert.Equal("ViperAI", spawn.GetAddrasableAi((CarName)3).RuntimeKey);
+        Assert.Equal(27f, spawn.GetCarStat((CarName)5, (CarLevel)5).topSpeed);
+        Assert.Equal("ViperAI", spawn.GetAddressableAi((CarName)3).RuntimeKey);
     }
 
     [Fact]

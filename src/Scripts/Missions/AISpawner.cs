@@ -63,7 +63,7 @@ public class AISpawner : MonoBehaviour
 
         CarStats carStats = LoadedCar.GetComponent<CarStats>();
 
-        Carstat carstat = SpawnManager.Instance.Car(this.carName, this.Aicarlevel);
+        Carstat carstat = SpawnManager.Instance.GetCarStat(this.carName, this.Aicarlevel);
 
         carStats.maxHealth = carstat.maxHealth;
         carStats.topSpeed = carstat.topSpeed;
@@ -79,7 +79,7 @@ public class AISpawner : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        NPC = SpawnManager.Instance.GetAddrasableAi(carName);
+        NPC = SpawnManager.Instance.GetAddressableAi(carName);
 
         GameManager gameManager = new GameManager();
 
