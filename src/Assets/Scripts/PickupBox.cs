@@ -27,7 +27,7 @@ public class PickupBox : MonoBehaviour
     void Start()
     {
         audioSource = GetComponent<AudioSource>();
-        StartCoroutine(ObjectDelay());
+        StartCoroutine(FindPowerupSprite());
     }
 
     void OnTriggerEnter2D(Collider2D other)
@@ -88,7 +88,7 @@ public class PickupBox : MonoBehaviour
         portalSprite.enabled = false;
     }
 
-    IEnumerator ObjectDelay()
+    IEnumerator FindPowerupSprite()
     {
         yield return new WaitForSeconds(Delay);
         powerupSprite = GameObject.FindGameObjectWithTag("Power Up Sprite");

@@ -34,7 +34,7 @@ public class CarHealth : MonoBehaviour
         {
             audioSource.Play();
 
-            StartCoroutine(PlaySound());
+            StartCoroutine(DestroyAfterSound());
 
             playerCar.GetComponent<PlayerCar>().HealthBoost();
 
@@ -50,7 +50,7 @@ public class CarHealth : MonoBehaviour
                     
                     audioSource.Play();
 
-                    StartCoroutine(PlaySound());
+                    StartCoroutine(DestroyAfterSound());
 
                     aiCar[i].GetComponent<AICar>().HealthBoost();
 
@@ -63,7 +63,7 @@ public class CarHealth : MonoBehaviour
         }
     }
     
-    IEnumerator PlaySound()
+    IEnumerator DestroyAfterSound()
     {
         yield return new WaitForSeconds(0.5f);
 
