@@ -654,8 +654,8 @@ public class PlayerCar : NetworkBehaviour
         if (!IsServer)
             return;
         var contactPoint = collision.GetContact(0);
-        var layerName = collision.gameObject.tag;
-        switch (layerName)
+        var collisionTag = collision.gameObject.tag;
+        switch (collisionTag)
         {
             case "NPC":
                 blinking = true;
