@@ -182,7 +182,7 @@ public class RaceTests : RaceLevel
     {
         Build();
         Engine.Run(0.5f);
-        var pickup = new GameObject("PowerPickup").AddComponent<PowerPickUP>();
+        var pickup = new GameObject("PowerPickup").AddComponent<PowerPickup>();
         pickup.powerUps = new[] { ScriptableObject.CreateInstance<PowerUp>() };
         pickup.powerUps[0].powerUpName = "Nitro Boost";
         Send("PowerPickup", Ai("Ai1"));

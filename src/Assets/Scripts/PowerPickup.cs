@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class PowerPickUP : MonoBehaviour
+public class PowerPickup : MonoBehaviour
 {
     public PowerUp[] powerUps;
     [HideInInspector] public PowerUp powerUp;
