@@ -654,8 +654,8 @@ public class PlayerCar : NetworkBehaviour
         if (!IsServer)
             return;
         var contactPoint = collision.GetContact(0);
-        var layerName = collision.gameObject.tag;
-        switch (layerName)
+        var collisionTag = collision.gameObject.tag;
+        switch (collisionTag)
         {
             case "NPC":
                 blinking = true;
@@ -901,9 +901,9 @@ public class PlayerCar : NetworkBehaviour
         isInvulnerable = true;
         shieldPrefab.SetActive(true);
         boxCollider.isTrigger = true;//shield will disable carcollision 
-        StartCoroutine(ux());
+        StartCoroutine(ShieldTimer());
     }
-    IEnumerator ux()
+    IEnumerator ShieldTimer()
     {
         hasPowerUp = false;
         yield return new WaitForSeconds(5f);   //a small delay so that it doesn percieve cars collision
