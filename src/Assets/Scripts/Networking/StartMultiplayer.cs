@@ -35,7 +35,7 @@ public class StartMultiplayer : MonoBehaviour
         Debug.Log("Loading Multiplayer Level from Addressables...");
 
         AsyncOperationHandle<GameObject> handle = multiplayerLevelPrefab.LoadAssetAsync<GameObject>();
-        handle.Completed += (System.Action<AsyncOperationHandle<GameObject>>)(handle =>
+        handle.Completed += handle =>
         {
             if (handle.Status == UnityEngine.ResourceManagement.AsyncOperations.AsyncOperationStatus.Succeeded)
             {
@@ -47,6 +47,6 @@ public class StartMultiplayer : MonoBehaviour
             {
                 Debug.LogError("Failed to Load Multiplayer Level.");
             }
-        });
+        };
     }
 }
