@@ -34,7 +34,7 @@ public class MultiplayerGarage : MonoBehaviour
     readonly float maxSpeed = 28.13f;
     readonly float maxAcceleration = 5f;
     readonly float maxDurability = 90f;
-    readonly float maxHandeling = 50f;
+    readonly float maxHandling = 50f;
 
     SpawnManager spawnManager;
     bool initial;
@@ -181,7 +181,7 @@ public class MultiplayerGarage : MonoBehaviour
 
         G_topSpeed.fillAmount = DisplayStats(maxSpeed, stat.topSpeed);
         G_acceleration.fillAmount = DisplayStats(maxAcceleration, stat.accleration );
-        G_handeling.fillAmount = DisplayStats(maxHandeling, stat.handling);
+        G_handeling.fillAmount = DisplayStats(maxHandling, stat.handling);
         G_durability.fillAmount = DisplayStats(maxDurability, stat.maxHealth);
 
         int topSpeedKmh = Mathf.RoundToInt(stat.topSpeed * 7.2f);
