@@ -159,9 +159,8 @@ public class MultiplayerGarage : MonoBehaviour
     float DisplayStats(float Max, float Current)
     {
         float value = Current * 100f / Max;
-        float realValue = value * 0.01f;
 
-        return realValue;
+        return value * 0.01f;
     }
 
     void GarageStatsUpdate(int i)
