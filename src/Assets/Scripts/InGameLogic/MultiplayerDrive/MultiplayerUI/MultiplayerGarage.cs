@@ -106,11 +106,11 @@ public class MultiplayerGarage : MonoBehaviour
         if (OwnedCars.Length == 0) { return; }
         else
         {
-            Carshorter();
+            AddOwnedCars();
         }
     }
 
-    void Carshorter()
+    void AddOwnedCars()
     {
         foreach (Car car in OwnedCars)
         {
